@@ -1,0 +1,10 @@
+/*
+ * Native ad formats; CustomTemplate is the only member and the default.
+ */
+namespace GoogleMobileAds.Api
+{
+    public enum NativeAdType
+    {
+        CustomTemplate
+    }
+}

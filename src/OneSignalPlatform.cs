@@ -1,0 +1,23 @@
+/*
+ * Platform abstraction over the OneSignal push SDK: tags, subscription, registration, location
+ * prompt and notification posting. GetTags and IdsAvailable return void, so any result arrives
+ * outside these calls.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public interface OneSignalPlatform
+{
+    void SetLogLevel(OneSignal.LOG_LEVEL logLevel, OneSignal.LOG_LEVEL visualLevel);
+    void RegisterForPushNotifications();
+    void SendTag(string tagName, string tagValue);
+    void SendTags(IDictionary<string, string> tags);
+    void GetTags();
+    void DeleteTag(string key);
+    void DeleteTags(IList<string> keys);
+    void IdsAvailable();
+    void SetSubscription(bool enable);
+    void PostNotification(Dictionary<string, object> data);
+    void SyncHashedEmail(string email);
+    void PromptLocation();
+}
