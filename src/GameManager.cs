@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;   // Required when Using UI elements.
 using Amazon.MobileAnalytics;
+using Amazon.MobileAnalytics.MobileAnalyticsManager;
 
 public class GameManager : MonoBehaviour
 {
