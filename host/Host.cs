@@ -142,7 +142,7 @@ public class Host
 	public void Show (string filter)
 	{
 		output.WriteLine (SceneManager.GetActiveScene ().name);
-		foreach (GameObject o in Active ().Where (o => o.name.Contains (filter)))
+		foreach (GameObject o in Active ().Where (o => o.name.Contains (filter, StringComparison.OrdinalIgnoreCase)))
 		{
 			string shown = Shown (o);
 			if (shown == null)

@@ -330,9 +330,7 @@ public static class Scenes
 				}
 				else if (f.FieldType == typeof (Sprite))
 				{
-					Sprite s = Sprite.Create (new Texture2D (128, 128), new Rect (0, 0, 128, 128), Vector2.zero);
-					s.name = f.Name;
-					f.SetValue (c, s);
+					f.SetValue (c, Blank (f.Name));
 				}
 				else if (f.FieldType == typeof (Button))
 				{
@@ -342,11 +340,24 @@ public static class Scenes
 				{
 					f.SetValue (c, Obj (f.Name, c.transform).GetComponent (f.FieldType));
 				}
+				else if (f.FieldType == typeof (Image))
+				{
+					Image image = Obj (f.Name, c.transform, typeof (Image)).GetComponent<Image> ();
+					image.sprite = Blank (f.Name);
+					f.SetValue (c, image);
+				}
 				else if (typeof (Component).IsAssignableFrom (f.FieldType))
 				{
 					f.SetValue (c, Obj (f.Name, c.transform, f.FieldType).GetComponent (f.FieldType));
 				}
 			}
 		}
+	}
+
+	static Sprite Blank (string name)
+	{
+		Sprite s = Sprite.Create (new Texture2D (128, 128), new Rect (0, 0, 128, 128), Vector2.zero);
+		s.name = name;
+		return s;
 	}
 }
