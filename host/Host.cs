@@ -160,12 +160,12 @@ public class Host
 		Text text = o.GetComponent<Text> ();
 		if (text != null)
 		{
-			return "\"" + text.text.Replace ("\n", "\\n") + "\"";
+			return "\"" + (text.text ?? string.Empty).Replace ("\n", "\\n") + "\"";
 		}
 		TextMesh mesh = o.GetComponent<TextMesh> ();
 		if (mesh != null)
 		{
-			return "\"" + mesh.text.Replace ("\n", "\\n") + "\"";
+			return "\"" + (mesh.text ?? string.Empty).Replace ("\n", "\\n") + "\"";
 		}
 		Image image = o.GetComponent<Image> ();
 		if (image != null)

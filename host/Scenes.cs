@@ -44,6 +44,8 @@ public static class Scenes
 	static void MenuScene ()
 	{
 		MainCamera ();
+		// Its Start hides the popup, so it runs before LoginController's, which may show it.
+		LoginLegal legal = Obj ("LoginLegal", null, typeof (LoginLegal)).GetComponent<LoginLegal> ();
 		GameObject canvas = Obj ("MenuCanvas", null, typeof (Canvas), typeof (LoginController));
 		LoginController login = canvas.GetComponent<LoginController> ();
 		login.fbLoginButton = ButtonObj ("FBLoginButton", canvas.transform);
@@ -61,7 +63,7 @@ public static class Scenes
 			Obj ("LevelMenu", mc.parent.transform)
 		};
 		login.mc = mc;
-		Obj ("Background", canvas.transform, typeof (MeshRenderer), typeof (TextureScroll));
+		Obj ("Background", canvas.transform, typeof (MeshRenderer), typeof (TextureScroll)).GetComponent<TextureScroll> ().scroll = new Vector2 (0.001f, 0.001f);
 		Obj ("Mask", mc.menus [0].transform, typeof (MaskWidth)).GetComponent<MaskWidth> ().width = 600;
 
 		GameObject packUI = Obj ("LevelPackUI", mc.parent.transform, typeof (LevelPackUIController));
@@ -73,13 +75,14 @@ public static class Scenes
 		packs.levelPackButton = PackButton ();
 		packs.levelButton = LevelButtonPrefab ();
 
-		login.loginLegal = Obj ("LoginLegal", canvas.transform, typeof (LoginLegal)).GetComponent<LoginLegal> ();
+		login.loginLegal = legal;
 		login.refCont = Obj ("Referral", canvas.transform, typeof (ReferralController)).GetComponent<ReferralController> ();
 		Obj ("Settings", canvas.transform, typeof (SettingsController));
 		Obj ("GemTimer", canvas.transform, typeof (GemTimer));
 		Obj ("HintController", canvas.transform, typeof (HintController));
 		GameObject store = Obj ("Store", canvas.transform, typeof (StoreController), typeof (Purchaser));
 		store.GetComponent<StoreController> ().purchaser = store.GetComponent<Purchaser> ();
+		Fill (legal.gameObject);
 		Fill (canvas);
 	}
 
@@ -132,6 +135,8 @@ public static class Scenes
 		gm.loonyCam = cam;
 		GameObject slotObj = Obj ("Slot", ui.transform, typeof (slot));
 		slotObj.GetComponent<slot> ().loonyCam = cam;
+		// The spin's first gap as set in the scene, so it stops before the next puzzle loads.
+		slotObj.GetComponent<slot> ().delay = 0.02f;
 		slotObj.SetActive (false);
 		gm.slot = slotObj;
 		gm.endRoundParent = EndRound ("EndRound", ui.transform, slotObj, out gm.endRoundAnim);
@@ -150,7 +155,7 @@ public static class Scenes
 		if (slotObj != null)
 		{
 			end.AddComponent<startSlot> ().slot = slotObj.GetComponent<slot> ();
-			EngineHost.AddAnimationEvent (anim, "BeginSlot", 1.5f);
+			EngineHost.AddAnimationEvent (anim, "BeginSlot", 1f);
 		}
 		end.SetActive (false);
 		return end;
@@ -199,6 +204,11 @@ public static class Scenes
 			f.SetValue (win, Obj (f.Name, root.transform, typeof (Bouncer)).GetComponent<Bouncer> ());
 		}
 		Fill (root);
+		// The win boxes and the win particles wait hidden for the reveal.
+		foreach (GameObject box in new[] { win.p1s1Winbox, win.p1s2Winbox, win.p1s3Winbox, win.p2s1Winbox, win.p2s2Winbox, win.p2s3Winbox, win.p1tWinbox, win.p2tWinbox, win.winParticles.gameObject })
+		{
+			box.SetActive (false);
+		}
 	}
 
 	static void FinePrint ()
@@ -248,7 +258,8 @@ public static class Scenes
 		LevelPackButton pb = b.GetComponent<LevelPackButton> ();
 		pb.button = b.GetComponent<Button> ();
 		pb.progressBar = Obj ("progressBar", b.transform, typeof (Image), typeof (ProgressBar));
-		pb.lockAnim = Obj ("lockAnim", b.transform, typeof (UnlockTextRef));
+		pb.lockAnim = Prefab ("LockAnim", typeof (UnlockTextRef));
+		Fill (pb.lockAnim);
 		Fill (b);
 		return b;
 	}

@@ -307,15 +307,15 @@ public class FBHelper {
 
     private static void HandleName(IGraphResult result)
     {
-        // Both keys must be present before anything is stored; LoadProfilePic(id) is called only
-        // after id has been assigned.
+        // Both keys must be present before anything is stored; the player's picture is loaded
+        // only after id has been assigned.
         if (result.ResultDictionary.ContainsKey("first_name")
             && result.ResultDictionary.ContainsKey("id"))
         {
 			try{
             FBHelper.name = result.ResultDictionary["first_name"].ToString();
             FBHelper.id = result.ResultDictionary["id"].ToString();
-				FBHelper.LoadProfilePic(id);
+				FBHelper.LoadProfilePic();
 
 				AWSManager.Instance.AddIdAsync();
 				Notify();

@@ -1010,7 +1010,7 @@ public class GameManager : MonoBehaviour
 
 	public void GiveHintAtLocation (int idx)
 	{
-		if (idx > 0 && idx < tileHolders.Count)
+		if (idx >= 0 && idx < tileHolders.Count)
 		{
 			Tile hintTile = tileHolders [idx].GetComponent<Tile> ();
 			LetterTile myTile = null;

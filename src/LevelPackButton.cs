@@ -28,6 +28,7 @@ public class LevelPackButton : MonoBehaviour, Subscriber{
 
 		if(pack.unlocked && pack.GetPercentCompleted() == 0)
 		{
+			DoLockAnim();
 		}
 	}
 
