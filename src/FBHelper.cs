@@ -184,9 +184,8 @@ public class FBHelper {
     {
 		if (FB.IsLoggedIn) {
 			int userScore = GetUserScore();
-			// Posts only when x beats the player's known score; with no loaded entry (-1), nothing
-			// is sent.
-			if(x<= userScore || userScore==-1)
+			// Posts only when x beats the player's known score, or when there is no loaded entry (-1).
+			if(x<= userScore)
 				return;
 			Dictionary<string, string> formData = new Dictionary<string, string>();
 			formData ["score"] = x.ToString ();

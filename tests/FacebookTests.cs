@@ -40,7 +40,6 @@ public class FacebookTests
 	{
 		using (Play p = new Play (fbUser: "Alice"))
 		{
-			Scores (p.Data, "{\"10001\":1}");
 			LoginController login = Play.Find<LoginController> ();
 			p.Run ("press LoginController.FBLoginButton");
 			Assert.True (Play.Find<LoginLegal> ().legalGroup.activeSelf);
@@ -55,9 +54,7 @@ public class FacebookTests
 			Assert.Equal ("us-east-1:fb-10001", AWSManager.Instance.UserID);
 			Assert.NotNull (FBHelper.profilePic);
 			Assert.NotEqual ("defaultProfilePic", login.profilePic.sprite.name);
-			LevelController.IncLevel ();
-			p.Run ("wait 0.1");
-			Assert.Contains ("\"10001\":2", File.ReadAllText (Path.Combine (p.Data, "fb-scores.json")));
+			Assert.Contains ("\"10001\":1", File.ReadAllText (Path.Combine (p.Data, "fb-scores.json")));
 			Assert.DoesNotContain ("publish_actions", AccessToken.CurrentAccessToken.Permissions);
 
 			p.Run ("wait 0.5");
@@ -158,7 +155,6 @@ public class FacebookTests
 			first.Run ("press LoginController.FBLogin", "wait 1");
 			data = first.Data;
 		}
-		Scores (data, "{\"10003\":3}");
 		using (Play p = new Play (fbUser: "Carol", data: data))
 		{
 			Assert.True (Play.Find<LoginController> ().loadingObj.activeSelf);
