@@ -115,7 +115,8 @@ public static class Scenes
 		uic.muteButton = ButtonObj ("MuteButton", ui.transform);
 
 		Tutorial tut = Obj ("Tutorial", ui.transform, typeof (Tutorial)).GetComponent<Tutorial> ();
-		tut.nextButton = ButtonObj ("NextButton", tut.transform);
+		tut.tutGroup = Obj ("tutGroup", tut.transform, typeof (CanvasGroup)).GetComponent<CanvasGroup> ();
+		tut.nextButton = ButtonObj ("NextButton", tut.tutGroup.transform);
 		gm.tut = tut;
 		uic.tut = tut;
 		Obj ("TutFBLogin", tut.transform, typeof (TutFBLogin)).GetComponent<TutFBLogin> ().uicont = uic;
@@ -146,6 +147,14 @@ public static class Scenes
 		Obj ("TileSound", root.transform, typeof (TileSoundManager));
 		Obj ("PopSound", root.transform, typeof (PopSoundManager));
 		Fill (root);
+		// The tutorial's texts and overlays sit under its canvas group, which Hide switches off.
+		foreach (Transform child in tut.transform.Cast<Transform> ().ToArray ())
+		{
+			if (child != tut.tutGroup.transform && child.name != "TutFBLogin")
+			{
+				child.SetParent (tut.tutGroup.transform, false);
+			}
+		}
 	}
 
 	static GameObject EndRound (string name, Transform parent, GameObject slotObj, out Animator anim)

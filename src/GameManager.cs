@@ -473,6 +473,7 @@ public class GameManager : MonoBehaviour
 					curLt.SetOrigHolder (blank);
 					curLt.transform.position = blank.transform.position;
 					curLt.PopInDelay ();
+					break;
 				}
 			}
 		}

@@ -238,7 +238,7 @@ public class ServerTests
 			// The hint's tile is drawn at random; this seed leaves the dragged tiles where they are.
 			string logged = Written (() => p.Run ("load PlayScene", "wait 1", "press Tutorial.Next", "press Tutorial.Next"));
 			UnityEngine.Random.InitState (2);
-			logged += Written (() => p.Run ("press UIController.GiveHint", "wait 1", "drag -1.54 -2.95 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 0.5"));
+			logged += Written (() => p.Run ("press UIController.GiveHint", "wait 1", "drag 2.31 -3.75 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 0.5"));
 			Assert.Contains ("analytics: StartLvl1 {}", logged);
 			Assert.Contains ("analytics: Win {theme=Food,puzzleNum=1,hintsUsed=1,", logged);
 			Assert.Contains ("analytics: LevelComplete Theme=Food LevelNumber=1 NumberWords=2 PuzzleLen=10 StartHints=0 SettingsGroup=0 SolveTime=", logged);

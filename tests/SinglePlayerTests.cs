@@ -78,7 +78,7 @@ public class SinglePlayerTests
 			string log = Logged (() => {
 				p.Run ("wait 1", "press Tutorial.Next", "press Tutorial.Next");
 				// A onto C's place, then C onto A's place: a full board, but wrong.
-				p.Run ("tap -2.31 -2.95", "tap -0.81 2.46", "wait 0.5", "tap -1.54 -2.95", "tap -0.04 0.92", "wait 0.5");
+				p.Run ("tap -2.31 -2.95", "tap -0.81 2.46", "wait 0.5", "tap 2.31 -3.75", "tap -0.04 0.92", "wait 0.5");
 				Assert.Equal ("That's not right", Play.Text ("wrongText"));
 				Assert.False (Play.Find<GameManager> ().won);
 				p.Run ("tap -0.81 2.46", "tap -0.04 0.92", "wait 1");

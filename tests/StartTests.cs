@@ -39,10 +39,10 @@ public class StartTests
 			Assert.Contains ("name (0, 0) scale 1 rot 0 \"Food\"", shown);
 			Assert.Equal (10, shown.Split ('\n').Count (l => l.StartsWith ("BoardTile(Clone)")));
 			Assert.Equal (14, shown.Split ('\n').Count (l => l.StartsWith ("TileHolder(Clone)")));
-			Assert.Contains ("Letter (-1.54, -2.95) scale 1 rot 0 \"C\"", shown);
+			Assert.Contains ("Letter (2.31, -3.75) scale 1 rot 0 \"C\"", shown);
 			Assert.Contains ("Letter (-2.31, -2.95) scale 1 rot 0 \"A\"", shown);
 
-			play.Run ("press Tutorial.Next", "press Tutorial.Next", "drag -1.54 -2.95 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 1");
+			play.Run ("press Tutorial.Next", "press Tutorial.Next", "drag 2.31 -3.75 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 1");
 			Assert.True (Play.Find<GameManager> ().won);
 			play.Run ("wait 8");
 			Assert.Equal ("Level: 2", Play.Text ("levelText"));
