@@ -192,6 +192,8 @@ public static class Scenes
 	{
 		MainCamera ();
 		GameObject root = Obj ("SetupGame", null, typeof (Canvas), typeof (SetupGameController));
+		// A camera-space canvas: a pixel is a hundredth of a world unit, which the picker's slide assumes.
+		root.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
 		SetupGameController setup = root.GetComponent<SetupGameController> ();
 		setup.friendButtonObj = FriendButtonPrefab ();
 		setup.loonyCam = LoonyCam (root.transform);
