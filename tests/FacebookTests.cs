@@ -14,22 +14,6 @@ public class FacebookTests
 		File.WriteAllText (Path.Combine (data, "fb-scores.json"), json);
 	}
 
-	static string Written (Func<string> run)
-	{
-		TextWriter old = Console.Error;
-		StringWriter err = new StringWriter ();
-		Console.SetError (err);
-		try
-		{
-			run ();
-		}
-		finally
-		{
-			Console.SetError (old);
-		}
-		return err.ToString ();
-	}
-
 	static Transform Row (string name)
 	{
 		return EngineHost.AllObjects ().First (o => o.activeInHierarchy && o.name == "NameText" && o.GetComponent<Text> ().text == name).transform.parent;
@@ -112,7 +96,7 @@ public class FacebookTests
 		using (Play p = new Play (fbUser: "Alice"))
 		{
 			Scores (p.Data, "{\"10002\":30}");
-			string logged = Written (() => p.Run ("press LoginController.FBLogin", "wait 0.5", "press LoginController.FBLoginButton", "wait 0.1"));
+			string logged = Play.Logged (() => p.Run ("press LoginController.FBLogin", "wait 0.5", "press LoginController.FBLoginButton", "wait 0.1"));
 			Assert.Contains ("facebook: app invite https://fb.me/YOUR_APP_LINK_ID", logged);
 			Assert.Contains ("analytics: AppInvite", logged);
 
@@ -124,7 +108,7 @@ public class FacebookTests
 			Assert.Equal ("Connect to facebook", Play.Find<LoginController> ().fbLoginButton.transform.Find ("Text").GetComponent<Text> ().text);
 			Assert.DoesNotContain (EngineHost.AllObjects (), o => o.activeInHierarchy && o.GetComponent<FBFriendPanel> () != null);
 
-			logged = Written (() => p.Run ("load PlayScene", "wait 1", "press UIController.FBShare", "press UIController.AskFriend",
+			logged = Play.Logged (() => p.Run ("load PlayScene", "wait 1", "press UIController.FBShare", "press UIController.AskFriend",
 				"press Tutorial.Next", "press Tutorial.Next", "press UIController.AskFriend", "load SetupGame", "press SetupGameController.Invite", "wait 0.1"));
 			Assert.Contains ("facebook: feed share http://games.example/minicrosswordgenius.html", logged);
 			Assert.Single (logged.Split ('\n'), l => l.StartsWith ("share: \"Can you help me solve this puzzle?\""));

@@ -17,22 +17,6 @@ public class MenuTests
 		return o.GetComponentsInChildren<T> (true).First (c => c.name == name);
 	}
 
-	static string Logged (Action action)
-	{
-		TextWriter err = Console.Error;
-		StringWriter log = new StringWriter ();
-		Console.SetError (log);
-		try
-		{
-			action ();
-		}
-		finally
-		{
-			Console.SetError (err);
-		}
-		return log.ToString ();
-	}
-
 	[Fact]
 	public void LevelSelectOpensPacksAndStartsOnlyUnlockedLevels ()
 	{
@@ -151,7 +135,7 @@ public class MenuTests
 			play.Run ("press SettingsController.MuteButton", "press SettingsController.MuteMusicButton");
 			Assert.Equal (("Sound Off", "Music Off"), (Play.Text ("muteText"), Play.Text ("musicMuteText")));
 			Assert.Equal ((1, 1), (PlayerPrefs.GetInt ("isMuted"), PlayerPrefs.GetInt ("isMusicMuted")));
-			string links = Logged (() => play.Run ("press SettingsController.PrivacyLink", "press SettingsController.SupportButton", "press SettingsController.LikeButton"));
+			string links = Play.Logged (() => play.Run ("press SettingsController.PrivacyLink", "press SettingsController.SupportButton", "press SettingsController.LikeButton"));
 			Assert.Equal (3, links.Split ('\n').Count (l => l.StartsWith ("open url: http")));
 			play.Run ("press SettingsController.HideSettings");
 			Assert.False (Play.Find<SettingsController> ().settingsGroup.gameObject.activeSelf);
@@ -194,7 +178,7 @@ public class MenuTests
 			Assert.False (group.activeSelf || LoginController.fromTutorial);
 			play.Run ("press LoginLegal.Show");
 			Assert.True (group.activeSelf);
-			string links = Logged (() => play.Run ("press LoginLegal.PrivacyPolicyLink", "press LoginLegal.TermsOfUseLink"));
+			string links = Play.Logged (() => play.Run ("press LoginLegal.PrivacyPolicyLink", "press LoginLegal.TermsOfUseLink"));
 			Assert.Equal (2, links.Split ('\n').Count (l => l.StartsWith ("open url: http")));
 			play.Run ("press LoginLegal.Accept");
 			Assert.False (group.activeSelf);

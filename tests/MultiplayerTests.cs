@@ -92,22 +92,6 @@ public class MultiplayerTests
 		return p;
 	}
 
-	/// <summary>What run printed, then what was logged meanwhile (sounds, ads).</summary>
-	static string Listen (Func<string> run)
-	{
-		TextWriter err = Console.Error;
-		StringWriter heard = new StringWriter ();
-		Console.SetError (heard);
-		try
-		{
-			return run () + heard;
-		}
-		finally
-		{
-			Console.SetError (err);
-		}
-	}
-
 	[Fact]
 	public void NewGamePicksAFriendAndStartsTheMatch ()
 	{
@@ -170,15 +154,15 @@ public class MultiplayerTests
 			Assert.Contains (Play.Text ("timerText"), new[] { "1:" + left.ToString ("00"), "1:" + (left + 1).ToString ("00") });
 
 			alice.Run ("wait " + (109.5f - t).ToString (CultureInfo.InvariantCulture));
-			Assert.DoesNotContain ("sound: timeCountdownSound", Listen (() => alice.Run ("wait 0.4")));
-			Assert.Contains ("sound: timeCountdownSound", Listen (() => alice.Run ("wait 0.2")));
+			Assert.DoesNotContain ("sound: timeCountdownSound", Play.Logged (() => alice.Run ("wait 0.4")));
+			Assert.Contains ("sound: timeCountdownSound", Play.Logged (() => alice.Run ("wait 0.2")));
 			Assert.Equal ("0:09", Play.Text ("timerText"));
-			string heard = Listen (() => alice.Run ("wait 10", "wait 2", "show"));
-			Assert.Contains ("BetweenRoundScene", heard);
-			Assert.Contains ("ad: interstitial", heard);
-			Assert.Contains ("p1s1Text (0, 0) scale 1 rot 0 \"" + score + "\"", heard);
-			Assert.Contains ("p2s1Text (0, 0) scale 1 rot 0 \"-\"", heard);
-			Assert.Contains ("player2NameText (0, 0) scale 1 rot 0 \"Bob Baker\"", heard);
+			string shown = null;
+			Assert.Contains ("ad: interstitial", Play.Logged (() => shown = alice.Run ("wait 10", "wait 2", "show")));
+			Assert.Contains ("BetweenRoundScene", shown);
+			Assert.Contains ("p1s1Text (0, 0) scale 1 rot 0 \"" + score + "\"", shown);
+			Assert.Contains ("p2s1Text (0, 0) scale 1 rot 0 \"-\"", shown);
+			Assert.Contains ("player2NameText (0, 0) scale 1 rot 0 \"Bob Baker\"", shown);
 
 			alice.Run ("press GameOverController.Continue", "wait 1");
 			MultiplayerMatch held = MultiplayerController.GetInstance ().Matches.Single ();
@@ -251,7 +235,7 @@ public class MultiplayerTests
 			Assert.Equal ("p1s1Winbox,p2s2Winbox", lit ());
 			bob.Run ("wait 0.5");
 			Assert.Equal ("p1s1Winbox,p1s3Winbox,p2s2Winbox,p2s3Winbox", lit ());
-			string heard = Listen (() => bob.Run ("wait 0.5"));
+			string heard = Play.Logged (() => bob.Run ("wait 0.5"));
 			Assert.Equal ("p1s1Winbox,p1s3Winbox,p2s2Winbox,p2s3Winbox,p1tWinbox", lit ());
 			Assert.Contains ("sound: loseSound", heard);
 			Assert.False (win.winParticles.gameObject.activeSelf);
@@ -260,7 +244,7 @@ public class MultiplayerTests
 		{
 			alice.Run ("wait 1", "press LoginController.Multiplayer", "wait 1");
 			Assert.Equal ("View Match Details", Play.Text ("subtitleText"));
-			string heard = Listen (() => alice.Run ("click MatchButton(Clone)", "wait 2.5"));
+			string heard = Play.Logged (() => alice.Run ("click MatchButton(Clone)", "wait 2.5"));
 			Assert.Equal ("BetweenRoundScene", Play.Scene);
 			Assert.True (Play.Find<WinRevealController> ().p1tWinbox.activeSelf);
 			Assert.Contains ("sound: revealSound4", heard);

@@ -70,6 +70,23 @@ public sealed class Play : IDisposable
 		return output.ToString ().Substring (start);
 	}
 
+	/// <summary>What the game logs to stderr (sounds, haptics, analytics, ads, exceptions) while run runs.</summary>
+	public static string Logged (Action run)
+	{
+		TextWriter was = Console.Error;
+		StringWriter log = new StringWriter ();
+		Console.SetError (log);
+		try
+		{
+			run ();
+		}
+		finally
+		{
+			Console.SetError (was);
+		}
+		return log.ToString ();
+	}
+
 	public static T Find<T> () where T : Component
 	{
 		return EngineHost.AllObjects ().Where (o => o.activeInHierarchy).Select (o => o.GetComponent<T> ()).FirstOrDefault (c => c != null);

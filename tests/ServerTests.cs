@@ -22,22 +22,6 @@ public class ServerTests
 		File.WriteAllText (Path.Combine (data, "server.json"), db.ToJsonString ());
 	}
 
-	static string Written (Action run)
-	{
-		TextWriter old = Console.Error;
-		StringWriter err = new StringWriter ();
-		Console.SetError (err);
-		try
-		{
-			run ();
-		}
-		finally
-		{
-			Console.SetError (old);
-		}
-		return err.ToString ();
-	}
-
 	/// <summary>A signed-in run of user on the shared data, its first answers in.</summary>
 	static Play SignedIn (string user, string data)
 	{
@@ -236,9 +220,9 @@ public class ServerTests
 		using (Play p = new Play ())
 		{
 			// The hint's tile is drawn at random; this seed leaves the dragged tiles where they are.
-			string logged = Written (() => p.Run ("load PlayScene", "wait 1", "press Tutorial.Next", "press Tutorial.Next"));
+			string logged = Play.Logged (() => p.Run ("load PlayScene", "wait 1", "press Tutorial.Next", "press Tutorial.Next"));
 			UnityEngine.Random.InitState (2);
-			logged += Written (() => p.Run ("press UIController.GiveHint", "wait 1", "drag 2.31 -3.75 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 0.5"));
+			logged += Play.Logged (() => p.Run ("press UIController.GiveHint", "wait 1", "drag 2.31 -3.75 -0.81 2.46", "drag -2.31 -2.95 -0.04 0.92", "wait 0.5"));
 			Assert.Contains ("analytics: StartLvl1 {}", logged);
 			Assert.Contains ("analytics: Win {theme=Food,puzzleNum=1,hintsUsed=1,", logged);
 			Assert.Contains ("analytics: LevelComplete Theme=Food LevelNumber=1 NumberWords=2 PuzzleLen=10 StartHints=0 SettingsGroup=0 SolveTime=", logged);

@@ -23,23 +23,6 @@ public class SinglePlayerTests
 		});
 	}
 
-	/// <summary>What the game logs (sounds, haptics, exceptions) while run runs.</summary>
-	static string Logged (Action run)
-	{
-		TextWriter was = Console.Error;
-		StringWriter log = new StringWriter ();
-		Console.SetError (log);
-		try
-		{
-			run ();
-		}
-		finally
-		{
-			Console.SetError (was);
-		}
-		return log.ToString ();
-	}
-
 	static Tile[] Board ()
 	{
 		return EngineHost.AllObjects ().Where (o => o.activeInHierarchy && o.name == "BoardTile(Clone)").Select (o => o.GetComponent<Tile> ()).ToArray ();
@@ -75,7 +58,7 @@ public class SinglePlayerTests
 	{
 		using (Play p = new Play ("PlayScene"))
 		{
-			string log = Logged (() => {
+			string log = Play.Logged (() => {
 				p.Run ("wait 1", "press Tutorial.Next", "press Tutorial.Next");
 				// A onto C's place, then C onto A's place: a full board, but wrong.
 				p.Run ("tap -2.31 -2.95", "tap -0.81 2.46", "wait 0.5", "tap 2.31 -3.75", "tap -0.04 0.92", "wait 0.5");

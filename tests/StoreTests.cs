@@ -10,22 +10,6 @@ public class StoreTests
 		return DateTime.Now.AddMinutes (-minutes).ToBinary ().ToString ();
 	}
 
-	static string Logged (Action action)
-	{
-		TextWriter err = Console.Error;
-		StringWriter log = new StringWriter ();
-		Console.SetError (log);
-		try
-		{
-			action ();
-		}
-		finally
-		{
-			Console.SetError (err);
-		}
-		return log.ToString ();
-	}
-
 	[Fact]
 	public void TheGiftShowsOnlyWhenDueAndGivesFiveGems ()
 	{
@@ -150,7 +134,7 @@ public class StoreTests
 
 			play.Run ("press StoreController.ReferPopup");
 			Assert.True (store.refGroup.gameObject.activeSelf);
-			string log = Logged (() => play.Run ("press StoreController.ReferFriend", "wait 0.05"));
+			string log = Play.Logged (() => play.Run ("press StoreController.ReferFriend", "wait 0.05"));
 			Assert.Contains ("https://app.link/invite_id1", log);
 			Assert.False (store.refGroup.gameObject.activeSelf);
 		}
