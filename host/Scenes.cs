@@ -102,7 +102,6 @@ public static class Scenes
 		gm.gameBoard4 = Obj ("GameBoard4", root.transform, typeof (GameBoard4)).GetComponent<GameBoard4> ();
 		gm.gameBoard4.TileObj = boardTile;
 		gm.tileHolderObj = Prefab ("TileHolder", typeof (SpriteRenderer), typeof (BoxCollider2D), typeof (Tile));
-		gm.blankTile = gm.tileHolderObj;
 		gm.letterTile = LetterTilePrefab ();
 
 		GameObject ui = Obj ("UI", root.transform, typeof (Canvas), typeof (UIController), typeof (TransitionManager));
