@@ -424,7 +424,7 @@ public class LevelPack
 				if (lvlsArr[i][0] == "3")
 				{
 					//did the start value or the theme change?
-					if (lvl.completed || (!lvl.theme.Equals(lvlsArr [i][1])) || 
+					if (lvl.completed || (!lvl.theme.Equals(lvlsArr [i][1].Replace ("_", " "))) || 
 						(!lvl.word1.Equals(lvlsArr [i][2])) ||
 						(!lvl.word2.Equals(lvlsArr [i][3])) ||
 						(!lvl.word3.Equals(lvlsArr [i][4])))
@@ -462,7 +462,7 @@ public class LevelPack
 				else if (lvlsArr[i][0] == "4")
 				{
 					//did the start value or the theme change?
-					if (lvl.completed || (!lvl.theme.Equals(lvlsArr [i][1])) || 
+					if (lvl.completed || (!lvl.theme.Equals(lvlsArr [i][1].Replace ("_", " "))) || 
 						(!lvl.word1.Equals(lvlsArr [i][2])) ||
 						(!lvl.word2.Equals(lvlsArr [i][3])) ||
 						(!lvl.word3.Equals(lvlsArr [i][4])) ||
@@ -498,7 +498,7 @@ public class LevelPack
 				else
 				{ 
 					//did the start value or the theme change?
-					if (lvl.completed || (!lvl.is2Word) || (!lvl.theme.Equals(lvlsArr [i][0])) || 
+					if (lvl.completed || (!lvl.is2Word) || (!lvl.theme.Equals(lvlsArr [i][0].Replace ("_", " "))) || 
 						(!lvl.word1.Equals(lvlsArr [i][1])) ||
 						(!lvl.word2.Equals(lvlsArr [i][2])) ||
 						(!lvl.intersectingLetter.Equals(lvlsArr [i][3])))

@@ -175,18 +175,22 @@ public class SinglePlayerTests
 	[Fact]
 	public void SavedHintsComeBackOnReplay ()
 	{
-		string data = Directory.CreateTempSubdirectory ("play").FullName;
-		string first;
-		using (Play p = Level (2, 2, data))
+		// Level 7's hints take location 0; level 293's theme is written with an underscore in the pack data.
+		foreach (var (pack, level, hint) in new[] { (2, 2, 0), (16, 8, 5) })
 		{
-			p.Run ("wait 1", "press UIController.GiveHint", "wait 0.5");
-			Assert.Contains (0, LevelController.GetCurrLevel ().GetHintLocations ());
-			first = string.Join (" ", Board ().Select (t => t.answer + (t.isHint ? "*" : "")));
-		}
-		using (Play p = Level (2, 2, data, seed: 2))
-		{
-			p.Run ("wait 1");
-			Assert.Equal (first, string.Join (" ", Board ().Select (t => t.answer + (t.isHint ? "*" : ""))));
+			string data = Directory.CreateTempSubdirectory ("play").FullName;
+			string first;
+			using (Play p = Level (pack, level, data))
+			{
+				p.Run ("wait 1", "press UIController.GiveHint", "wait 0.5");
+				Assert.Contains (hint, LevelController.GetCurrLevel ().GetHintLocations ());
+				first = string.Join (" ", Board ().Select (t => t.answer + (t.isHint ? "*" : "")));
+			}
+			using (Play p = Level (pack, level, data, seed: 2))
+			{
+				p.Run ("wait 1");
+				Assert.Equal (first, string.Join (" ", Board ().Select (t => t.answer + (t.isHint ? "*" : ""))));
+			}
 		}
 	}
 
