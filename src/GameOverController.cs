@@ -2,7 +2,7 @@
  * The between-rounds screen of a match: shows both players' names, their round scores ("-" for a
  * round not yet played) and totals, shows the interstitial ad if one has loaded and the player
  * has bought nothing, and starts the win reveal once the match is over. Continue goes back to the
- * match list. The interstitial is static so it can load during play and be shown here.
+ * match list; Rematch opens the match setup with the same opponent chosen. The interstitial is static so it can load during play and be shown here.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -70,5 +70,13 @@ public class GameOverController : MonoBehaviour {
 	{
 		UISoundManager.GetInstance().playClick();
 		SceneManager.LoadScene("MultiplayerMenu");
+	}
+
+	public void Rematch()
+	{
+		UISoundManager.GetInstance().playClick();
+		MultiplayerController mc = MultiplayerController.GetInstance();
+		SetupGameController.rematchPlayer = mc.GetPlayer(mc.currMatch.GetOtherID());
+		SceneManager.LoadScene("SetupGame");
 	}
 }

@@ -257,6 +257,27 @@ public class MultiplayerTests
 	}
 
 	[Fact]
+	public void ARematchStartsANewMatchAgainstTheSameFriend ()
+	{
+		string data = NewData ();
+		SignedIn ("Bob", data).Dispose ();
+		foreach ((string user, int score) in new[] { ("Alice", 4), ("Bob", 2), ("Alice", 1), ("Bob", 2), ("Alice", 2), ("Bob", 2) })
+		{
+			Turn (data, user, score).Dispose ();
+		}
+		using (Play alice = new Play (fbUser: "Alice", data: data))
+		{
+			alice.Run ("wait 1", "press LoginController.Multiplayer", "wait 1", "click MatchButton(Clone)", "wait 2.5", "press GameOverController.Rematch", "wait 0.5");
+			Assert.Equal ("SetupGame", Play.Scene);
+			Assert.Equal ("Bob Baker", Play.Text ("themText"));
+			alice.Run ("press SetupGameController.StartNewGame", "wait 3");
+			Assert.Equal ("PlayScene", Play.Scene);
+			MultiplayerMatch m = MultiplayerController.GetInstance ().currMatch;
+			Assert.Equal (("us-east-1:fb-10001", "us-east-1:fb-10002", 0), (m.player1Id, m.player2Id, m.roundNum));
+		}
+	}
+
+	[Fact]
 	public void StartHintsFollowTheMatchDifficultyAndRubberBand ()
 	{
 		MultiplayerMatch m = new MultiplayerMatch ();

@@ -142,17 +142,24 @@ public class ServerTests
 	}
 
 	[Fact]
-	public void PushRegistrationSendsTheEndpointWithTheId ()
+	public void PushRegistrationSendsTheEndpointWithTheIdAndARestartKeepsIt ()
 	{
+		string data;
 		using (Play p = new Play (fbUser: "Dan"))
 		{
+			data = p.Data;
 			Assert.False (AWSManager.arnIsReady);
 			p.Run ("press LoginController.FBLogin", "wait 0.3");
 			Assert.True (AWSManager.arnIsReady);
-			JsonNode dan = Server (p.Data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004");
-			Assert.Equal ("arn:aws:sns:us-east-1:endpoint/YOUR_ANDROID_PLATFORM_APPLICATION_ARN/gcm-YOUR_GOOGLE_CONSOLE_PROJECT_ID-10004", (string)dan ["arn"]);
-			Assert.Equal ("us-east-1:fb-10004", (string)dan ["cogId"]);
 		}
+		JsonNode dan = Server (data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004");
+		Assert.Equal ("arn:aws:sns:us-east-1:endpoint/YOUR_ANDROID_PLATFORM_APPLICATION_ARN/gcm-YOUR_GOOGLE_CONSOLE_PROJECT_ID-10004", (string)dan ["arn"]);
+		Assert.Equal ("us-east-1:fb-10004", (string)dan ["cogId"]);
+		using (Play p = new Play (fbUser: "Dan", data: data))
+		{
+			p.Run ("wait 1");
+		}
+		Assert.Equal (dan.ToJsonString (), Server (data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004").ToJsonString ());
 	}
 
 	[Fact]

@@ -126,7 +126,9 @@ namespace Stubs
                         foreach (JsonNode other in players.Where(pl => pl != player && (string)pl["fbId"] == (string)p["fbId"]).ToList())
                             players.Remove(other);
                         player["fbId"] = (string)p["fbId"];
-                        player["arn"] = (string)p["arn"];
+                        // A restart sends an empty arn (the device registers only at sign-in): the stored one stays.
+                        if (!string.IsNullOrEmpty((string)p["arn"]))
+                            player["arn"] = (string)p["arn"];
                         return player.DeepClone();
                     }
                 default:
