@@ -177,6 +177,11 @@ public class Host
 		{
 			return "sprite " + (sr.sprite != null ? sr.sprite.name : "-");
 		}
+		CanvasGroup group = o.GetComponent<CanvasGroup> ();
+		if (group != null)
+		{
+			return string.Format (CultureInfo.InvariantCulture, "group alpha {0:0.##}", group.alpha);
+		}
 		return null;
 	}
 }

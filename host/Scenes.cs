@@ -131,7 +131,7 @@ public static class Scenes
 		uic.hintStore = hints;
 		Obj ("HintController", ui.transform, typeof (HintController));
 
-		LoonyTunesPlayCam cam = LoonyCam (root.transform);
+		LoonyTunesPlayCam cam = LoonyCam ();
 		gm.loonyCam = cam;
 		GameObject slotObj = Obj ("Slot", ui.transform, typeof (slot));
 		slotObj.GetComponent<slot> ().loonyCam = cam;
@@ -169,9 +169,10 @@ public static class Scenes
 		return end;
 	}
 
-	static LoonyTunesPlayCam LoonyCam (Transform parent)
+	/// <summary>At the root: its Start keeps it across the scene change, as it keeps the cylinder.</summary>
+	static LoonyTunesPlayCam LoonyCam ()
 	{
-		GameObject camObj = Obj ("LoonyCam", parent, typeof (Camera), typeof (LoonyTunesPlayCam));
+		GameObject camObj = Obj ("LoonyCam", null, typeof (Camera), typeof (LoonyTunesPlayCam));
 		LoonyTunesPlayCam cam = camObj.GetComponent<LoonyTunesPlayCam> ();
 		cam.cylinder = Obj ("Cylinder", null, typeof (SpriteRenderer));
 		return cam;
@@ -195,7 +196,7 @@ public static class Scenes
 		root.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
 		SetupGameController setup = root.GetComponent<SetupGameController> ();
 		setup.friendButtonObj = FriendButtonPrefab ();
-		setup.loonyCam = LoonyCam (root.transform);
+		setup.loonyCam = LoonyCam ();
 		setup.loonyCam.isPlayScene = false;
 		GameObject cylinder = setup.loonyCam.cylinder;
 		cylinder.AddComponent<StartGameManageShrinkEvent> ().cam = setup.loonyCam;
@@ -267,7 +268,8 @@ public static class Scenes
 		GameObject b = Prefab ("LevelPackButton", typeof (Image), typeof (Button), typeof (LevelPackButton));
 		LevelPackButton pb = b.GetComponent<LevelPackButton> ();
 		pb.button = b.GetComponent<Button> ();
-		pb.progressBar = Obj ("progressBar", b.transform, typeof (Image), typeof (ProgressBar));
+		pb.progressMask = Obj ("progressMask", b.transform, typeof (Image));
+		pb.progressBar = Obj ("progressBar", pb.progressMask.transform, typeof (Image), typeof (ProgressBar));
 		pb.lockAnim = Prefab ("LockAnim", typeof (UnlockTextRef));
 		Fill (pb.lockAnim);
 		Fill (b);

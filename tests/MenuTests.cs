@@ -29,6 +29,7 @@ public class MenuTests
 			Assert.Equal ("arrowImg", Child<Image> (packs [0], "icon").sprite.name);
 			Assert.Equal (0, Child<ProgressBar> (packs [0], "progressBar").transform.localScale.x);
 			Assert.Equal ("lockImg", Child<Image> (packs [1], "icon").sprite.name);
+			Assert.False (Child<ProgressBar> (packs [1], "progressBar").gameObject.activeInHierarchy);
 
 			play.Run ("click LevelPackButton(Clone) 1", "wait 0.7");
 			Assert.Equal (1, MenuController.currMenu);
@@ -57,6 +58,7 @@ public class MenuTests
 			play.Run ("press LoginController.PlayThemedButton", "wait 0.7");
 			GameObject[] packs = Named ("LevelPackButton(Clone)");
 			Assert.Equal ("checkImg", Child<Image> (packs [0], "icon").sprite.name);
+			Assert.False (Child<ProgressBar> (packs [0], "progressBar").gameObject.activeInHierarchy);
 			Assert.Equal ("arrowImg", Child<Image> (packs [1], "icon").sprite.name);
 			Assert.Equal (0.1f, Child<ProgressBar> (packs [1], "progressBar").transform.localScale.x, 3);
 
@@ -237,15 +239,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheShrinkEventShrinksTheSetupGameCam ()
+	public void TheShrinkEventShrinksTheSetupGameCamInTheNextScene ()
 	{
 		using (Play play = new Play ("SetupGame"))
 		{
 			LoonyTunesPlayCam cam = Play.Find<LoonyTunesPlayCam> ();
-			play.Run ("press LoonyTunesPlayCam.Expand", "wait 2.9");
+			play.Run ("press LoonyTunesPlayCam.Expand", "wait 2.5", "load PlayScene", "wait 0.3");
 			Assert.False (cam.isShrinking);
 			play.Run ("wait 0.2");
 			Assert.True (cam.isShrinking);
+			play.Run ("wait 1");
+			Assert.False (cam.cylinder.activeSelf);
 		}
 	}
 

@@ -105,6 +105,7 @@ public class SinglePlayerTests
 				Fill (p);
 				p.Run ("wait 7");
 				Assert.Equal ("Level: " + (lvl.overallNum + 1), Play.Text ("levelText"));
+				Assert.DoesNotContain (EngineHost.AllObjects (), o => o.activeInHierarchy && o.name == "Cylinder");
 				Assert.True (lvl.completed);
 			}
 		}

@@ -99,8 +99,7 @@ public class StoreTests
 			ServerSettings settings = ServerSettings.GetInstance ();
 			Assert.Equal ((settings.GemSmall.ToString (), settings.GemLarge.ToString ()), (store.smallGemsText.text, store.largeGemsText.text));
 			Assert.Equal (settings.GemMediumLabel, store.mediumLabel.text);
-			play.Run ("press StoreController.Show");
-			Assert.True (store.storeGroup.gameObject.activeSelf);
+			Assert.Contains ("storeGroup (0, 0) scale 1 rot 0 group alpha", play.Run ("press StoreController.Show", "show Group"));
 			play.Run ("press StoreController.BuySmall", "wait 0.05");
 			Assert.Equal (70, Gems.GetInstance ().GetGemAmount ());
 			Assert.False (PlayerPrefs.HasKey ("HasPurchased"));
