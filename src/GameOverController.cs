@@ -2,7 +2,8 @@
  * The between-rounds screen of a match: shows both players' names, their round scores ("-" for a
  * round not yet played) and totals, shows the interstitial ad if one has loaded and the player
  * has bought nothing, and starts the win reveal once the match is over. Continue goes back to the
- * match list; Rematch opens the match setup with the same opponent chosen. The interstitial is static so it can load during play and be shown here.
+ * match list; Rematch opens the match setup with the same opponent chosen. The interstitial is
+ * static so it can load during play and be shown here.
  */
 using UnityEngine;
 using UnityEngine.UI;

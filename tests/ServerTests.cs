@@ -152,14 +152,15 @@ public class ServerTests
 			p.Run ("press LoginController.FBLogin", "wait 0.3");
 			Assert.True (AWSManager.arnIsReady);
 		}
-		JsonNode dan = Server (data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004");
+		Func<JsonNode> stored = () => Server (data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004");
+		JsonNode dan = stored ();
 		Assert.Equal ("arn:aws:sns:us-east-1:endpoint/YOUR_ANDROID_PLATFORM_APPLICATION_ARN/gcm-YOUR_GOOGLE_CONSOLE_PROJECT_ID-10004", (string)dan ["arn"]);
 		Assert.Equal ("us-east-1:fb-10004", (string)dan ["cogId"]);
 		using (Play p = new Play (fbUser: "Dan", data: data))
 		{
 			p.Run ("wait 1");
 		}
-		Assert.Equal (dan.ToJsonString (), Server (data) ["players"].AsArray ().Single (pl => (string)pl ["fbId"] == "10004").ToJsonString ());
+		Assert.Equal (dan.ToJsonString (), stored ().ToJsonString ());
 	}
 
 	[Fact]
