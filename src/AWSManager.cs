@@ -352,8 +352,8 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    print(Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' }));
-                    callback (null, Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' }));
+                    print(Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' }));
+                    callback (null, Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' }));
                 }
             },
             null);
@@ -390,7 +390,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("add fb id payloadString: " + payloadString);
                 }
             },
@@ -433,7 +433,7 @@ public class AWSManager : MonoBehaviour
                 {
                     List<Player> players = new List<Player> ();
                     try{
-                        string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                        string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                         print("payloadString: " + payloadString);
                         JSONNode rootNode = JSON.Parse (payloadString);
                         for (int i = 0; i < rootNode ["data"].Count; i++) {
@@ -457,6 +457,8 @@ public class AWSManager : MonoBehaviour
                         var dictionary = new Dictionary<string, System.Object>();
                         dictionary.Add("Message", "GetFriendsError");
                         Analytics.CustomEvent(welcomeString, dictionary);
+                        callback("GetFriendsError", null);
+                        return;
                     }
                     callback(null, players);
                 }
@@ -495,7 +497,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     List<MultiplayerMatch> matches = new List<MultiplayerMatch> ();
                     try{
@@ -505,6 +507,9 @@ public class AWSManager : MonoBehaviour
                         var dictionary = new Dictionary<string, System.Object>();
                         dictionary.Add("Message", "GetMatchesError");
                         Analytics.CustomEvent(welcomeString, dictionary);
+                        if (callback != null)
+                            callback("GetMatchesError", null);
+                        return;
                     }
                     print("num matches: " + matches.Count);
                     MultiplayerController.GetInstance().Matches = matches;
@@ -548,7 +553,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }
@@ -587,7 +592,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }
@@ -626,7 +631,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }
@@ -663,7 +668,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("settings payloadString: " + payloadString);
                     callback (payloadString, null);
                 }
@@ -728,7 +733,7 @@ public class AWSManager : MonoBehaviour
             {
                 if(result.Exception != null)
                 {
-                    
+                    return;
                 }
                 String identityId = result.Response;
                 print("identity id: " + identityId);
@@ -753,7 +758,7 @@ public class AWSManager : MonoBehaviour
                     {
                         if(result.Exception != null)
                         {
-                            
+                            return;
                         }
                         String identityId = result.Response;
                         print("identity id: " + identityId);
@@ -806,7 +811,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }
@@ -843,7 +848,7 @@ public class AWSManager : MonoBehaviour
                 else
                 {
                     try{
-                        string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                        string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                         print("payloadString: " + payloadString);
                         JSONNode rootNode = JSON.Parse (payloadString);
 
@@ -896,7 +901,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("resign payloadString: " + payloadString);
                     callback (null);
                 }
@@ -934,7 +939,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }
@@ -971,7 +976,7 @@ public class AWSManager : MonoBehaviour
                 }
                 else
                 {
-                    string payloadString = Encoding.ASCII.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
+                    string payloadString = Encoding.UTF8.GetString(responseObject.Response.Payload.ToArray()).Trim(new char[] { '"' });
                     print("payloadString: " + payloadString);
                     callback (null);
                 }

@@ -47,6 +47,11 @@ public class HintController : MonoBehaviour
         // For 12 min 20 s elapsed this gives 30 - 1 - 12 = 17 and 60 - 20 = 40, shown as "17:40".
         int waitingMins = waitTime - 1 - (int) DateTime.Now.Subtract(lastHintTime).TotalMinutes;
         int waitingSecs = 60 - DateTime.Now.Subtract(lastHintTime).Seconds;
+        if(waitingSecs == 60)
+        {
+            waitingMins++;
+            waitingSecs = 0;
+        }
 
         string secStr;
         if(waitingSecs < 10)

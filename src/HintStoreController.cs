@@ -219,6 +219,11 @@ public class HintStoreController : MonoBehaviour {
 	{
 		int minutesLeft = (adWaitTime - 1) - (int)System.DateTime.Now.Subtract(lastAdTime).TotalMinutes;
 		int secondsLeft = 60 - System.DateTime.Now.Subtract(lastAdTime).Seconds;
+		if(secondsLeft == 60)
+		{
+			minutesLeft++;
+			secondsLeft = 0;
+		}
 		string formattedSeconds;
 		if(secondsLeft < 10)
 		{

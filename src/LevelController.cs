@@ -618,8 +618,13 @@ public class LevelPack
 		if (File.Exists (Application.persistentDataPath + "/" + packNum.ToString() + "levelPackData.gd")) {
 			BinaryFormatter bf = new BinaryFormatter ();
 			FileStream file = File.Open (Application.persistentDataPath + "/" + packNum.ToString() + "levelPackData.gd", FileMode.Open);
-			levels = (List<Level>)bf.Deserialize (file);
-			file.Close ();
+			try {
+				levels = (List<Level>)bf.Deserialize (file);
+			} catch (Exception) {
+				return false;
+			} finally {
+				file.Close ();
+			}
 			return true;
 		}
 		return false;

@@ -37,7 +37,7 @@ public class LevelPackUIController : MonoBehaviour {
 		{
 			GameObject obj = Instantiate(levelPackButton);
 			obj.transform.SetParent(packContent);
-			obj.transform.localScale = new Vector2(1.0f, 1.0f);
+			obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			LevelPackButton button = obj.GetComponent<LevelPackButton>();
 			button.SetName(pack.name);
 			button.SetPack(pack);
@@ -70,7 +70,7 @@ public class LevelPackUIController : MonoBehaviour {
 		{
 			GameObject obj = Instantiate(levelButton);
 			obj.transform.SetParent(levelContent);
-			obj.transform.localScale = new Vector2(1.0f, 1.0f);
+			obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			LevelButton button = obj.GetComponent<LevelButton>();
 			button.SetName(level.theme);
 			button.SetLevel(level);

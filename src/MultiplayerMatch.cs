@@ -137,6 +137,7 @@ public class MultiplayerMatch {
 
 				round.is2Word = false;
 				round.numWords = 4;
+				round.roundNum = 1 + i;
 			}
 			else
 			{

@@ -53,7 +53,7 @@ public class MultiplayerMenuController : MonoBehaviour {
 			m.isHistory = m.IsGameOver();
 			GameObject obj = Instantiate(matchButton);
 			obj.transform.SetParent(matchContent);
-			obj.transform.localScale = new Vector2(1.0f, 1.0f);
+			obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 			obj.GetComponent<MultiplayerButton>().SetupButton(m);
 			AddListener(obj.GetComponent<Button>(), m);
 		}

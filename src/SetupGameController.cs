@@ -67,7 +67,7 @@ public class SetupGameController : MonoBehaviour {
             newFriend.transform.SetParent(friendScrollContent);
             // SetParent keeps the world scale by default, which can alter the local scale, so it
             // is reset to 1 here.
-            newFriend.transform.localScale = new Vector2(1.0f, 1.0f);
+            newFriend.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
             newFriend.GetComponent<FriendButton>().SetPlayer(f);
             AddListener(newFriend.GetComponent<Button>(), f);

@@ -249,6 +249,11 @@ public class StoreController : MonoBehaviour {
     {
         int minutesLeft = adWaitTime - 1 - (int)DateTime.Now.Subtract(lastAdTime).TotalMinutes;
         int seconds = 60 - DateTime.Now.Subtract(lastAdTime).Seconds;
+        if (seconds == 60)
+        {
+            minutesLeft++;
+            seconds = 0;
+        }
         string secondsStr = "";
         if (seconds < 10)
         {

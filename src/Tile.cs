@@ -63,10 +63,11 @@ public class Tile : MonoBehaviour
     public void MoveToPosition(Vector3 newPos, float delay)
     {
         rotateDegree = UnityEngine.Random.Range(-180, 180);
-        transform.localRotation = Quaternion.Euler(0, rotateDegree, 0);
+        transform.localRotation = Quaternion.Euler(0, 0, rotateDegree);
         isMoving = true;
         movePosition = newPos;
         moveTimer = delay;
+        moveStartTime = Time.time;
         startY = transform.position.y;
     }
 

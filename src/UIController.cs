@@ -159,6 +159,8 @@ public class UIController : MonoBehaviour
     {
         string adUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
 
+        if (admobInterstitial != null)
+            admobInterstitial.Destroy();
         admobInterstitial = new InterstitialAd(adUnitId);
         admobInterstitial.OnAdClosed += HandleOnAdClose;
         AdRequest request = new AdRequest.Builder().Build();
@@ -355,7 +357,7 @@ public class UIController : MonoBehaviour
             return;
         }
 
-        Level currLevel = LevelController.GetCurrLevel();
+        Level currLevel = GameManager.isMultiplayer ? MultiplayerController.GetInstance().GetCurrLevel() : LevelController.GetCurrLevel();
 
         if(!gm.hasStarted || gm.won || GameManager.letterTiles.Count <= 1)
         {//if there are no words on the board, just don't do anything

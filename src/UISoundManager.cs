@@ -1,8 +1,9 @@
 /*
  * Persistent sound object holding the click, whoosh and music sources, reached through a static
- * instance set in Start and kept across scene loads. On start it applies the saved "isMuted" flag
- * to the global listener volume and unmutes the music when its saved flag is 0. toggleMute flips
- * the music mute and returns the new state.
+ * instance set in Start and kept across scene loads; a second copy, from its scene loaded again,
+ * destroys itself. On start it applies the saved "isMuted" flag to the global listener volume and
+ * unmutes the music when its saved flag is 0. toggleMute flips the music mute and returns the new
+ * state.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,6 +27,11 @@ public class UISoundManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
+        if (instance != null && instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         DontDestroyOnLoad(gameObject);
         instance = this;
         int muted = PlayerPrefs.GetInt("isMuted", 0);

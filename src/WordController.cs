@@ -53,7 +53,7 @@ public class WordController : MonoBehaviour
 
             List<char> intersection = word1.Intersect(word2).ToList<char>();
 
-            while(intersection.Count < 1)
+            while(intersection.Count < 1 || word2Num % words.Count == word1Num)
             {
                 word1Num = UnityEngine.Random.Range(0, words.Count);
                 word1 = words[word1Num];

@@ -96,7 +96,7 @@ public class Words : MonoBehaviour {
 			for(int i = 0; i<numWordsToGenerate; i++) {
 
 				int numPuzzles = MultiplayerWords.puzzles.Count();
-				int indToGenerate = Random.Range(0,numPuzzles-1);
+				int indToGenerate = Random.Range(0,numPuzzles);
 
 				while(wordsSoFar.IndexOf(MultiplayerWords.puzzles[indToGenerate])!=-1) {
 					indToGenerate = (indToGenerate+1) % numPuzzles;

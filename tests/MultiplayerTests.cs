@@ -108,6 +108,7 @@ public class MultiplayerTests
 			Assert.Contains ("meText (0, 0) scale 1 rot 0 \"Alice\"", shown);
 			Assert.Contains ("meTrophiesText (0, 0) scale 1 rot 0 \"0\"", shown);
 			Assert.Contains ("nameText (0, 0) scale 1 rot 0 \"Bob Baker\"", shown);
+			Assert.Equal (Vector3.one, EngineHost.AllObjects ().Single (o => o.name == "FriendButton(Clone)").transform.localScale);
 			// With no friend chosen, StartNewGame slides the friend picker up instead.
 			alice.Run ("press SetupGameController.StartNewGame", "wait 0.1");
 			Assert.True (Play.Find<SetupGameController> ().selectFriendObj.transform.localPosition.y > -650);

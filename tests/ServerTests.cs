@@ -49,7 +49,7 @@ public class ServerTests
 		}
 		using (Play p = SignedIn ("Alice", data))
 		{
-			MultiplayerController.GetInstance ().friends.Add (new Player { CogId = Bob, Name = "Bob Baker" });
+			MultiplayerController.GetInstance ().friends.Add (new Player { CogId = Bob, Name = "Bob Bäker" });
 			MultiplayerMatch m = new MultiplayerMatch { player1Id = Alice, player2Id = Bob, roundNum = 0, player1Score1 = 4 };
 			m.AddRounds ("Food carrot grape r,Pets cat dog x");
 			string id = null;
@@ -58,7 +58,7 @@ public class ServerTests
 			Assert.Equal ("match-1", id);
 
 			MultiplayerMatch got = Mine (p);
-			Assert.Equal (("match-1", 1, 4, "Bob Baker", "carrot"), (got.matchID, got.roundNum, got.player1Score1, got.player2Name, got.rounds [0].word1));
+			Assert.Equal (("match-1", 1, 4, "Bob Bäker", "carrot"), (got.matchID, got.roundNum, got.player1Score1, got.player2Name, got.rounds [0].word1));
 			Assert.False (got.IsMyTurn ());
 		}
 		using (Play p = SignedIn ("Bob", data))
@@ -166,6 +166,16 @@ public class ServerTests
 	[Fact]
 	public void OfflineCallsShowThePopupAndRetryRunsThemAgain ()
 	{
+		using (Play p = new Play (fbUser: "Alice"))
+		{
+			// A sign-in whose identity fetch fails caches no identity, so the next look-up fetches it.
+			Environment.SetEnvironmentVariable ("STUBS_OFFLINE", "1");
+			p.Run ("press LoginController.FBLogin", "wait 0.3");
+			Environment.SetEnvironmentVariable ("STUBS_OFFLINE", null);
+			Assert.Equal ("", AWSManager.Instance.UserID);
+			p.Run ("wait 0.1");
+			Assert.Equal (Alice, AWSManager.Instance.UserID);
+		}
 		using (Play p = SignedIn ("Alice", null))
 		{
 			Environment.SetEnvironmentVariable ("STUBS_OFFLINE", "1");

@@ -34,7 +34,7 @@ public class StoreTests
 		using (Play play = new Play ("PlayScene", before: () => { PlayerPrefs.SetInt ("hintAmount", 1); PlayerPrefs.SetString ("hintTime", Ago (75)); }))
 		{
 			Assert.Equal (3, HintController.GetHintAmount ());
-			Assert.StartsWith ("Free hint in 14:", Play.Text ("nextHintText"));
+			Assert.Equal ("Free hint in 15:00", Play.Text ("nextHintText"));
 			Assert.Equal (3, PlayerPrefs.GetInt ("hintAmount"));
 		}
 		using (Play play = new Play ("PlayScene", before: () => { PlayerPrefs.SetInt ("hintAmount", 3); PlayerPrefs.SetString ("hintTime", Ago (300)); }))
@@ -85,7 +85,7 @@ public class StoreTests
 			play.Run ("press HintController.UseHint", "press HintController.UseHint", "press HintStoreController.WatchAd", "wait 0.05");
 			Assert.Equal (3, HintController.GetHintAmount ());
 			Assert.Equal ("You have been given 1 hint!", store.hintRefillMessage.text);
-			Assert.StartsWith ("Available in 14:", store.availableText.text);
+			Assert.Equal ("Available in 15:00", store.availableText.text);
 			Assert.False (store.adButton.interactable);
 		}
 	}
@@ -128,7 +128,7 @@ public class StoreTests
 			Assert.Equal ("Watch Ad", store.availableText.text);
 			play.Run ("press StoreController.WatchAd", "wait 0.05");
 			Assert.Equal (80, Gems.GetInstance ().GetGemAmount ());
-			Assert.StartsWith ("Available in 14:", store.availableText.text);
+			Assert.Equal ("Available in 15:00", store.availableText.text);
 			Assert.False (store.adButton.interactable);
 
 			play.Run ("press StoreController.ReferPopup");

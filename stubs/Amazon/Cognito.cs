@@ -1,7 +1,8 @@
 /*
  * Stands in for the AWS Cognito Identity credentials of the AWS SDK for Unity. The identity id
  * comes from the Facebook login ("<region>:fb-<user id>"); without one it is a new unauthenticated
- * id. The cached id is kept per identity pool and device user in STUBS_DATA.
+ * id. The cached id is kept per identity pool and device user in STUBS_DATA. STUBS_OFFLINE=1 fails
+ * the fetch with "Network Unavailable".
  */
 using System;
 using System.Collections.Generic;
@@ -44,6 +45,8 @@ namespace Amazon.CognitoIdentity
             var result = new AmazonCognitoIdentityResult<string>();
             try
             {
+                if (Environment.GetEnvironmentVariable("STUBS_OFFLINE") == "1")
+                    throw new Exception("Network Unavailable");
                 result.Response = IdentityOfLogins();
             }
             catch (Exception e)

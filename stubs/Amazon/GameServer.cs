@@ -10,6 +10,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using Amazon.Lambda.Model;
@@ -33,7 +35,8 @@ namespace Stubs
                 file.Position = 0;
                 byte[] text = Encoding.UTF8.GetBytes(db.ToJsonString());
                 file.Write(text, 0, text.Length);
-                return answer.ToJsonString();
+                // Answered as a JavaScript function's JSON.stringify does: names in plain UTF-8, not escaped.
+                return answer.ToJsonString(new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
             }
         }
 
