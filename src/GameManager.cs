@@ -216,8 +216,8 @@ public class GameManager : MonoBehaviour
 
 				foreach (GameObject l in letterTiles)
 				{
-					LetterTile temp = l.GetComponent<LetterTile> ();
-					if (temp == t)
+					LetterTile cur = l.GetComponent<LetterTile> ();
+					if (cur == t)
 					{
 						lt = l;
 					}
@@ -324,16 +324,16 @@ public class GameManager : MonoBehaviour
 
 					if (MultiplayerController.GetInstance ().currMatch.roundNum == 0)
 					{
-						startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, scoreDif);
+						startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, scoreDif);
 					}
 					else
 					{
-						startHints = MultiplayerController.GetInstance ().currMatch.GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, scoreDif);
+						startHints = MultiplayerController.GetInstance ().currMatch.GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, scoreDif);
 					}
 				}
 				else
 				{
-					startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, 0);
+					startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, 0);
 				}
 			}
 			else
@@ -351,16 +351,16 @@ public class GameManager : MonoBehaviour
 					}
 					if (MultiplayerController.GetInstance ().currMatch.roundNum == 0)
 					{
-						startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, scoreDif);
+						startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, scoreDif);
 					}
 					else
 					{
-						startHints = MultiplayerController.GetInstance ().currMatch.GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, scoreDif);
+						startHints = MultiplayerController.GetInstance ().currMatch.GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, scoreDif);
 					}
 				}
 				else
 				{
-					startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, (int)currLevel.numWords, levelNum, 0);
+					startHints = ServerSettings.GetInstance ().GetHintsMultiplayer (puzzleLen, currLevel.numWords, levelNum, 0);
 				}
 			}
 
@@ -434,9 +434,9 @@ public class GameManager : MonoBehaviour
 		{
 			while (letterTilesLeft.Count > 0)
 			{
-				int num = UnityEngine.Random.Range (0, letterTilesLeft.Count);
-				newLetterTiles.Add (letterTilesLeft [num]);
-				letterTilesLeft.RemoveAt (num);
+				int idx = UnityEngine.Random.Range (0, letterTilesLeft.Count);
+				newLetterTiles.Add (letterTilesLeft [idx]);
+				letterTilesLeft.RemoveAt (idx);
 			}
 		}
 		else
@@ -744,192 +744,192 @@ public class GameManager : MonoBehaviour
 			offset = 4;
 		}
 
-		int num = 0;
+		int numHints = 0;
 		if (len <= 5 + offset)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 7 + offset)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 9 + offset)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else if (len <= 11 + offset)
 		{
-			num = 3;
+			numHints = 3;
 		}
 		else if (len <= 15 + offset)
 		{
-			num = 4;
+			numHints = 4;
 		}
 		else
 		{
-			num = 5;
+			numHints = 5;
 		}
 
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
 
-		return Mathf.Max (0, num);
+		return Mathf.Max (0, numHints);
 	}
 
 	int GetNumHintsEasy (int len)
 	{
-		int num = 0;
+		int numHints = 0;
 		if (len <= 4)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 5)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 7)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else if (len <= 9)
 		{
-			num = 3;
+			numHints = 3;
 		}
 		else if (len <= 14)
 		{
-			num = 4;
+			numHints = 4;
 		}
 		else
 		{
-			num = 5;
+			numHints = 5;
 		}
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
-		return num;
+		return numHints;
 	}
 
 	int GetNumHintsNormal (int len)
 	{
-		int num = 0;
+		int numHints = 0;
 		if (len <= 5)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 7)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 9)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else if (len <= 11)
 		{
-			num = 3;
+			numHints = 3;
 		}
 		else if (len <= 15)
 		{
-			num = 4;
+			numHints = 4;
 		}
 		else
 		{
-			num = 5;
+			numHints = 5;
 		}
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
-		return num;
+		return numHints;
 	}
 
 	int GetNumHintsHard (int len)
 	{
-		int num = 0;
+		int numHints = 0;
 		if (len <= 6)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 8)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 10)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else if (len <= 14)
 		{
-			num = 3;
+			numHints = 3;
 		}
 		else
 		{
-			num = 4;
+			numHints = 4;
 		}
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
-		return num;
+		return numHints;
 	}
 
 	int GetNumHintsExpert (int len)
 	{
-		int num = 0;
+		int numHints = 0;
 		if (len <= 7)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 9)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 12)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else if (len <= 17)
 		{
-			num = 3;
+			numHints = 3;
 		}
 		else
 		{
-			num = 4;
+			numHints = 4;
 		}
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
-		return num;
+		return numHints;
 	}
 
 	int GetNumHintsGenius (int len)
 	{
-		int num = 0;
+		int numHints = 0;
 		if (len <= 9)
 		{
-			num = 0;
+			numHints = 0;
 		}
 		else if (len <= 12)
 		{
-			num = 1;
+			numHints = 1;
 		}
 		else if (len <= 19)
 		{
-			num = 2;
+			numHints = 2;
 		}
 		else 
 		{
-			num = 3;
+			numHints = 3;
 		}
 		if (numWords != 2)
 		{
-			num--;
+			numHints--;
 		}
-		return num;
+		return numHints;
 	}
 
 	public void Shuffle()
@@ -947,30 +947,30 @@ public class GameManager : MonoBehaviour
 		while (visitedSpots.Count > 0)
 		{
 
-			int num = UnityEngine.Random.Range(0, visitedSpots.Count);
-			newSpots.Add(visitedSpots[num]);
-			visitedSpots.RemoveAt(num);
+			int idx = UnityEngine.Random.Range(0, visitedSpots.Count);
+			newSpots.Add(visitedSpots[idx]);
+			visitedSpots.RemoveAt(idx);
 		}
 
 		foreach (GameObject l in letterTiles)
 		{
-			LetterTile temp = l.GetComponent<LetterTile>();
+			LetterTile cur = l.GetComponent<LetterTile>();
 
-			if (temp.GetHolder().answer == String.Empty)
+			if (cur.GetHolder().answer == String.Empty)
 			{
 				for (int i = 0; i < newSpots.Count; i++) 
 				{
 					Tile t = newSpots [i];
 					if (t.IsOpen ())
 					{
-						temp.SetHolderEase (t);
+						cur.SetHolderEase (t);
 						newSpots.RemoveAt(i);
 						break;
 					} 
 					else
 					{
-						LetterTile lr = FindLetterTileForHolder (t);
-						LetterTile.SwapTiles (temp, lr);
+						LetterTile occupant = FindLetterTileForHolder (t);
+						LetterTile.SwapTiles (cur, occupant);
 						newSpots.RemoveAt(i);
 						break;
 					}
@@ -990,9 +990,9 @@ public class GameManager : MonoBehaviour
 
 		foreach (GameObject l in letterTiles)
 		{
-			LetterTile temp = l.GetComponent<LetterTile>();
+			LetterTile cur = l.GetComponent<LetterTile>();
 
-			if (temp.GetHolder().answer != String.Empty)
+			if (cur.GetHolder().answer != String.Empty)
 			{
 
 				for (int i = 0; i < blankTiles.Count; i++)
@@ -1000,7 +1000,7 @@ public class GameManager : MonoBehaviour
 					Tile t = blankTiles[i];
 					if (t.IsOpen())
 					{
-						temp.SetHolderEase(t);
+						cur.SetHolderEase(t);
 						break;
 					}
 				}
@@ -1036,39 +1036,39 @@ public class GameManager : MonoBehaviour
 
 	bool ShouldGiveHintToWord (List<GameObject> wTiles)
 	{
-		int num = 0;
+		int numHints = 0;
 		foreach (GameObject g in wTiles)
 		{
-			Tile temp = g.GetComponent<Tile> ();
-			if (temp.isHint)
+			Tile tile = g.GetComponent<Tile> ();
+			if (tile.isHint)
 			{
-				num++;
+				numHints++;
 			}
 		}
 
-		return num < wTiles.Count - 2;
+		return numHints < wTiles.Count - 2;
 	}
 
 	void GiveHintToWord (List<GameObject> wTiles)
 	{
-		int num = 0;
+		int numHints = 0;
 		foreach (GameObject g in wTiles)
 		{
-			Tile temp = g.GetComponent<Tile> ();
-			if (temp.isHint)
+			Tile tile = g.GetComponent<Tile> ();
+			if (tile.isHint)
 			{
-				num++;
+				numHints++;
 			}
 		}
 
-		int num2;
-		if (wTiles.Count - num - 1 == 0) //for some reason i can't figure out why, I get divide by zero, so need this
+		int randIdx;
+		if (wTiles.Count - numHints - 1 == 0) //for some reason i can't figure out why, I get divide by zero, so need this
 		{
-			num2 = 0;
+			randIdx = 0;
 		}
 		else
 		{
-			num2 = UnityEngine.Random.Range (0, wTiles.Count - num);
+			randIdx = UnityEngine.Random.Range (0, wTiles.Count - numHints);
 		}
 
 		Tile randTile = null;
@@ -1076,12 +1076,12 @@ public class GameManager : MonoBehaviour
 
 		foreach (GameObject g in wTiles)
 		{
-			Tile temp = g.GetComponent<Tile> ();
-			if (!temp.isHint)
+			Tile tile = g.GetComponent<Tile> ();
+			if (!tile.isHint)
 			{
-				if (curNum == num2)
+				if (curNum == randIdx)
 				{
-					randTile = temp;
+					randTile = tile;
 				}
 				curNum++;
 			}
@@ -1126,8 +1126,7 @@ public class GameManager : MonoBehaviour
 
 		if (selectedLetterTile != null)
 		{
-			LetterTile holdLet = selectedLetterTile.GetComponent<LetterTile> ();
-			holdLet.SetDefault ();
+			selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
 		}
 		selectedLetterTile = null;
 
@@ -1325,9 +1324,9 @@ public class GameManager : MonoBehaviour
 	public void GiveHint ()
 	{
 		UISoundManager.GetInstance ().playClick ();
-		int num = UnityEngine.Random.Range (0, letterTiles.Count);
-		GameObject LL = letterTiles [num];
-		LetterTile lt = LL.GetComponent <LetterTile> ();
+		int idx = UnityEngine.Random.Range (0, letterTiles.Count);
+		GameObject ltObj = letterTiles [idx];
+		LetterTile lt = ltObj.GetComponent <LetterTile> ();
 		lt.StopAllCoroutines ();
 
 		if (selectedLetterTile != null)
@@ -1364,7 +1363,7 @@ public class GameManager : MonoBehaviour
 		}
 
 		lt.SetHint (hintTile);
-		letterTiles.Remove (LL);
+		letterTiles.Remove (ltObj);
 
 		int loc = tileHolders.IndexOf (hintTile.gameObject);
 		currLevel.AddHintLocation (loc);
@@ -1397,8 +1396,8 @@ public class GameManager : MonoBehaviour
 			{
 				for (int i = 0; i < blankTiles.Count; i++)
 				{
-					Tile end = blankTiles[i];
-					if (end.IsOpen())
+					Tile blank = blankTiles[i];
+					if (blank.IsOpen())
 					{
 						return cur;
 					}
@@ -1417,10 +1416,10 @@ public class GameManager : MonoBehaviour
 			{
 				for (int i = 0; i < blankTiles.Count; i++)
 				{
-					Tile end = blankTiles[i];
-					if (end.IsOpen())
+					Tile blank = blankTiles[i];
+					if (blank.IsOpen())
 					{
-						cur.SetHolderEase(end);
+						cur.SetHolderEase(blank);
 						break;
 					}
 				}
@@ -1428,12 +1427,12 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	void SetNewSelectedLetterTile (GameObject obj)
+	void SetNewSelectedLetterTile (GameObject tileObj)
 	{
-		LetterTile temp = obj.GetComponent<LetterTile> ();
+		LetterTile lt = tileObj.GetComponent<LetterTile> ();
 
 		// Do not proceed to update the tile if set selected returns false b/c it has no holder!
-		if (!temp.SetSelected ())
+		if (!lt.SetSelected ())
 		{
 			return;
 		}
@@ -1442,8 +1441,8 @@ public class GameManager : MonoBehaviour
 		{
 			selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
 		}
-		selectedLetterTile = obj;
-		temp.SetSelected ();
+		selectedLetterTile = tileObj;
+		lt.SetSelected ();
 	}
 
 	void HandleInput ()
@@ -1485,8 +1484,7 @@ public class GameManager : MonoBehaviour
 			{
 				if ((selectedLetterTile != null) && (dragBox != null) && dragBox.bounds.Contains (new Vector2 (dragStart.x, dragStart.y)))
 				{
-					LetterTile gg = selectedLetterTile.GetComponent<LetterTile> ();
-					gg.SetDefault ();
+					selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
 					selectedLetterTile = null;
 				}
 
@@ -1516,14 +1514,14 @@ public class GameManager : MonoBehaviour
 				foreach (GameObject go in tileHolders)
 				{
 					BoxCollider2D box = go.GetComponent <BoxCollider2D> ();
-					Tile gg = go.GetComponent<Tile> ();
+					Tile holder = go.GetComponent<Tile> ();
 					if (selectedBox != null && box.bounds.Contains (new Vector2 (mousePos.x, mousePos.y + yOffset)))
 					{
-						gg.SetHover ();
+						holder.SetHover ();
 					}
 					else
 					{
-						gg.SetNormal ();
+						holder.SetNormal ();
 					}
 				}
 				dragStart = mousePos;
@@ -1537,7 +1535,7 @@ public class GameManager : MonoBehaviour
 			GameObject pickedTile = GetClosestTile (mousePos);
 			if (pickedTile != null)
 			{
-				Tile temp = pickedTile.GetComponent<Tile> ();
+				Tile pickedHolder = pickedTile.GetComponent<Tile> ();
 
 				if (selectedLetterTile != null)
 				{
@@ -1546,15 +1544,15 @@ public class GameManager : MonoBehaviour
 					LetterTile t = selectedLetterTile.GetComponent<LetterTile> ();
 
 					// Allows for dragging from one position into an open spot without swap
-					if (temp.IsOpen ())
+					if (pickedHolder.IsOpen ())
 					{
 						tut.hasPlacedATile = true;
-						t.SetHolder (temp);
+						t.SetHolder (pickedHolder);
 						selectedLetterTile = null;
 						found = true;
 						isDragging = false;
 						dragTile = null;
-						temp.SetNormal ();
+						pickedHolder.SetNormal ();
 						return;
 					}
 					else
@@ -1565,15 +1563,15 @@ public class GameManager : MonoBehaviour
 						// Iterative approach to finding holder.
 						foreach (GameObject l in letterTiles)
 						{
-							LetterTile hold = l.GetComponent<LetterTile> ();
-							if (hold.GetHolder () == temp && selectedLetterTile != l)
+							LetterTile other = l.GetComponent<LetterTile> ();
+							if (other.GetHolder () == pickedHolder && selectedLetterTile != l)
 							{
 								LetterTile.SwapTiles (l.GetComponent<LetterTile> (), t);
 								selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
 								selectedLetterTile = null;
 								dragTile = null;
 								isDragging = false;
-								temp.SetNormal ();
+								pickedHolder.SetNormal ();
 								return;
 							}
 						}
@@ -1596,7 +1594,6 @@ public class GameManager : MonoBehaviour
 					dragTile = null;
 					curTile.SetHolder (closestblankTile);
 					selectedLetterTile = null;
-					dragTile = null;
 					found = true;
 					return;
 				}
@@ -1608,8 +1605,8 @@ public class GameManager : MonoBehaviour
 					// Iterative approach to finding holder.
 					foreach (GameObject l in letterTiles)
 					{
-						LetterTile hold = l.GetComponent<LetterTile> ();
-						if (hold.GetHolder () == closestblankTile && selectedLetterTile != l)
+						LetterTile other = l.GetComponent<LetterTile> ();
+						if (other.GetHolder () == closestblankTile && selectedLetterTile != l)
 						{
 							LetterTile.SwapTiles (l.GetComponent<LetterTile> (), curTile);
 							selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
@@ -1646,7 +1643,7 @@ public class GameManager : MonoBehaviour
 			GameObject pickedTile = GetClosestTile (mousePos);
 			if (pickedTile != null)
 			{
-				Tile temp = pickedTile.GetComponent<Tile> ();
+				Tile pickedHolder = pickedTile.GetComponent<Tile> ();
 
 				if (selectedLetterTile != null)
 				{
@@ -1656,9 +1653,9 @@ public class GameManager : MonoBehaviour
 					iOSHapticController.instance.TriggerImpactLight ();
 
 					// Allows for dragging from one position into an open spot without swap
-					if (temp.IsOpen ())
+					if (pickedHolder.IsOpen ())
 					{
-						curTile.SetHolderEase (temp);
+						curTile.SetHolderEase (pickedHolder);
 						selectedLetterTile = null;
 						return;
 					}
@@ -1687,13 +1684,13 @@ public class GameManager : MonoBehaviour
 			GameObject pickedLetterTile = GetClosestLetterTile (mousePos);
 			if (pickedLetterTile != null)
 			{
-				LetterTile temp = pickedLetterTile.GetComponent<LetterTile> ();
+				LetterTile pickedLt = pickedLetterTile.GetComponent<LetterTile> ();
 
-				if (selectedLetterTile != null && temp.GetHolder () != null)
+				if (selectedLetterTile != null && pickedLt.GetHolder () != null)
 				{
 					tileDropSound.Play ();
 					iOSHapticController.instance.TriggerImpactLight ();
-					LetterTile.SwapTiles (selectedLetterTile.GetComponent<LetterTile> (), temp);
+					LetterTile.SwapTiles (selectedLetterTile.GetComponent<LetterTile> (), pickedLt);
 					selectedLetterTile.GetComponent<LetterTile> ().SetDefault ();
 					selectedLetterTile = null;
 				}
@@ -1946,7 +1943,7 @@ public class GameManager : MonoBehaviour
 				t.SnapReset ();
 			}
 			selectedLetterTile = null;
-			float d = 0;
+			float delay = 0;
 			List<GameObject> w1tiles = gameBoard.GetHorzTiles ();
 			foreach (GameObject g in w1tiles)
 			{
@@ -1956,11 +1953,11 @@ public class GameManager : MonoBehaviour
 				{
 					if (winLockIn)
 					{
-						l.WinPop (d);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (horzTile, d);
+						l.SetHintWithDelay (horzTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 
@@ -1969,7 +1966,7 @@ public class GameManager : MonoBehaviour
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				d += 0.1f;
+				delay += 0.1f;
 			}
 			word1Locked = true;
 			atLeastOne = true;
@@ -1987,7 +1984,7 @@ public class GameManager : MonoBehaviour
 			}
 			selectedLetterTile = null;
 			List<GameObject> w2tiles = gameBoard.GetVertTiles ();
-			float c = 0;
+			float delay = 0;
 			foreach (GameObject g in w2tiles)
 			{
 				Tile vertTile = g.GetComponent<Tile> ();
@@ -1996,11 +1993,11 @@ public class GameManager : MonoBehaviour
 				{
 					if (winLockIn)
 					{
-						l.WinPop (c);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (vertTile, c);
+						l.SetHintWithDelay (vertTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 					if (isMultiplayer) {
@@ -2008,7 +2005,7 @@ public class GameManager : MonoBehaviour
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				c += 0.1f;
+				delay += 0.1f;
 			}
 			word2Locked = true;
 			atLeastOne = true;
@@ -2041,29 +2038,29 @@ public class GameManager : MonoBehaviour
 				t.SnapReset ();
 			}
 			selectedLetterTile = null;
-			List<GameObject> w2tiles = currGameboard.getWord1Tiles ();
-			float c = 0;
-			foreach (GameObject g in w2tiles)
+			List<GameObject> w1tiles = currGameboard.getWord1Tiles ();
+			float delay = 0;
+			foreach (GameObject g in w1tiles)
 			{
-				Tile vertTile = g.GetComponent<Tile> ();
-				LetterTile l = GetLetterTile (vertTile);
+				Tile wordTile = g.GetComponent<Tile> ();
+				LetterTile l = GetLetterTile (wordTile);
 				if (l != null && !l.isHint)
 				{
 					if (winLockIn)
 					{
-						l.WinPop (c);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (vertTile, c);
+						l.SetHintWithDelay (wordTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 					if (isMultiplayer) {
-						int loc = tileHolders.IndexOf (vertTile.gameObject);
+						int loc = tileHolders.IndexOf (wordTile.gameObject);
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				c += 0.1f;
+				delay += 0.1f;
 			}
 			word1Locked = true;
 			atLeastOne = true;
@@ -2081,29 +2078,29 @@ public class GameManager : MonoBehaviour
 			}
 			selectedLetterTile = null;
 			
-			float c = 0;
+			float delay = 0;
 			List<GameObject> w2tiles = currGameboard.getWord2Tiles ();
 			foreach (GameObject g in w2tiles)
 			{
-				Tile vertTile = g.GetComponent<Tile> ();
-				LetterTile l = GetLetterTile (vertTile);
+				Tile wordTile = g.GetComponent<Tile> ();
+				LetterTile l = GetLetterTile (wordTile);
 				if (l != null && !l.isHint)
 				{
 					if (winLockIn)
 					{
-						l.WinPop (c);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (vertTile, c);
+						l.SetHintWithDelay (wordTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 					if (isMultiplayer) {
-						int loc = tileHolders.IndexOf (vertTile.gameObject);
+						int loc = tileHolders.IndexOf (wordTile.gameObject);
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				c += 0.1f;
+				delay += 0.1f;
 			}
 			word2Locked = true;
 			atLeastOne = true;
@@ -2121,29 +2118,29 @@ public class GameManager : MonoBehaviour
 			}
 			selectedLetterTile = null;
 			
-			float c = 0;
+			float delay = 0;
 			List<GameObject> w3tiles = currGameboard.getWord3Tiles ();
 			foreach (GameObject g in w3tiles)
 			{
-				Tile vertTile = g.GetComponent<Tile> ();
-				LetterTile l = GetLetterTile (vertTile);
+				Tile wordTile = g.GetComponent<Tile> ();
+				LetterTile l = GetLetterTile (wordTile);
 				if (l != null && !l.isHint)
 				{
 					if (winLockIn)
 					{
-						l.WinPop (c);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (vertTile, c);
+						l.SetHintWithDelay (wordTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 					if (isMultiplayer) {
-						int loc = tileHolders.IndexOf (vertTile.gameObject);
+						int loc = tileHolders.IndexOf (wordTile.gameObject);
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				c += 0.1f;
+				delay += 0.1f;
 			}
 			word3Locked = true;
 			atLeastOne = true;
@@ -2161,29 +2158,29 @@ public class GameManager : MonoBehaviour
 			}
 			selectedLetterTile = null;
 			
-			float c = 0;
+			float delay = 0;
 			List<GameObject> w4tiles = currGameboard.getWord4Tiles ();
 			foreach (GameObject g in w4tiles)
 			{
-				Tile vertTile = g.GetComponent<Tile> ();
-				LetterTile l = GetLetterTile (vertTile);
+				Tile wordTile = g.GetComponent<Tile> ();
+				LetterTile l = GetLetterTile (wordTile);
 				if (l != null && !l.isHint)
 				{
 					if (winLockIn)
 					{
-						l.WinPop (c);
+						l.WinPop (delay);
 					}
 					else
 					{
-						l.SetHintWithDelay (vertTile, c);
+						l.SetHintWithDelay (wordTile, delay);
 					}
 					letterTiles.Remove (l.gameObject);
 					if (isMultiplayer) {
-						int loc = tileHolders.IndexOf (vertTile.gameObject);
+						int loc = tileHolders.IndexOf (wordTile.gameObject);
 						currLevel.AddHintLocation (loc);
 					}
 				}
-				c += 0.1f;
+				delay += 0.1f;
 			}
 			word4Locked = true;
 			atLeastOne = true;
