@@ -81,13 +81,13 @@ public class LevelController
 		return (levelNum - 6 ) /levelsPerPack + 2;
 	}
 
-	public static string GetPackName(int packNum)
+	public static string GetPackName(int levelNum)
 	{
 		int realPackNum;
-		if (packNum <= 5)
+		if (levelNum <= 5)
 			realPackNum = 0;
 		else
-			realPackNum = (packNum-6)/levelsPerPack + 1;
+			realPackNum = (levelNum-6)/levelsPerPack + 1;
 		
 		if (realPackNum < 0 || realPackNum >= packNames.Count)
 			return string.Empty;
@@ -240,15 +240,15 @@ public class LevelController
 		}
 	}
 
-	public static LevelPack GetPack(int num)
+	public static LevelPack GetPack(int packNum)
 	{
 		if (levelPacks.Count == 0)
 			LoadLevels ();
 
-		if (num-1 < 0 || num-1 >= levelPacks.Count)
+		if (packNum-1 < 0 || packNum-1 >= levelPacks.Count)
 			return null;
 		
-		return levelPacks [num - 1];
+		return levelPacks [packNum - 1];
 	}
 
 	static bool IsUnlocked(int levelPackNum, int levelNum)
@@ -311,31 +311,30 @@ public class LevelController
 		List<List<string[]>> allPacks = new List<List<string[]>> (){ pack1, pack2, pack3, pack4, pack5, pack6, pack7, pack8, pack9, pack10, pack11, pack12, pack13, pack14, pack15, pack16, pack17, pack18, pack19, pack20,
 			pack21, pack22, pack23, pack24, pack25, pack26, pack27, pack28, pack29, pack30, pack31, pack32, pack33, pack34};
 
-		string arr2 = "Food carrot grape r,Sports dive dunk d,Music chorus encore o,3 Ocean whale water clam 1 4 1 2 V,4 Animals gorilla tiger lion rat 1 3 5 1 1 7 2";
+		string firstPackStr = "Food carrot grape r,Sports dive dunk d,Music chorus encore o,3 Ocean whale water clam 1 4 1 2 V,4 Animals gorilla tiger lion rat 1 3 5 1 1 7 2";
 
-		List<List<string[]>> allThemedWords = allPacks;
 		LevelPack pack = new LevelPack (1);
 
 		pack.unlocked = true;
 		pack.name = packNames [0];
 		pack.LoadData ();
 
-		List<string[]> words = Words.GetArr (arr2);
+		List<string[]> words = Words.GetArr (firstPackStr);
 		pack.SetupPack (words, 1);
 
 		levelPacks.Add (pack);
 
 		int overallNum = 6;
 
-		for (int i = 0; i < allThemedWords.Count; i++)
+		for (int i = 0; i < allPacks.Count; i++)
 		{
-			int num = i + 2;
-			LevelPack newPack = new LevelPack (num);
+			int packNum = i + 2;
+			LevelPack newPack = new LevelPack (packNum);
 			newPack.LoadData ();
 			newPack.name = packNames [i + 1];
 
 			overallNum = 6 + (i * levelsPerPack);
-			newPack.SetupPack (allThemedWords [i], overallNum);
+			newPack.SetupPack (allPacks [i], overallNum);
 
 			levelPacks.Add (newPack);
 		}
@@ -367,9 +366,9 @@ public class LevelPack
 
 	public string name = string.Empty;
 
-	public LevelPack (int num)
+	public LevelPack (int packNum)
 	{
-		this.packNum = num;
+		this.packNum = packNum;
 		LoadData ();
 	}
 
@@ -378,12 +377,12 @@ public class LevelPack
 		levels.Add (level);
 	}
 
-	public Level GetLevel(int num)
+	public Level GetLevel(int levelNum)
 	{
-		if (num-1 < 0 || num-1 >= levels.Count)
+		if (levelNum-1 < 0 || levelNum-1 >= levels.Count)
 			return null;
 		
-		return levels [num - 1];
+		return levels [levelNum - 1];
 	}
 
 	public bool IsCompleted()
@@ -404,7 +403,7 @@ public class LevelPack
 			if (lvl.completed)
 				numCompleted++;
 		}
-		return (float)numCompleted * 1.0f / levels.Count;
+		return (float)numCompleted / levels.Count;
 	}
 
 	//pass in the array and the overall number for this pack
@@ -474,7 +473,7 @@ public class LevelPack
 					int overallNumber = overallNumStart + i;
 					lvl.overallNum = overallNumber;
 					lvl.levelNum = i+1;
-					lvl.theme = lvlsArr [i][1].ToString().Replace ("_", " ");
+					lvl.theme = lvlsArr [i][1].Replace ("_", " ");
 					lvl.word1 = lvlsArr [i][2];
 					lvl.word2 = lvlsArr [i][3];
 					lvl.word3 = lvlsArr [i][4];

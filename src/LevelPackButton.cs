@@ -43,25 +43,25 @@ public class LevelPackButton : MonoBehaviour, Subscriber{
 
 	private void UpdateProfilPic()
 	{
-		int upper = 1;
-		int lower = 5;
+		int firstLevel = 1;
+		int lastLevel = 5;
 		if(pack.packNum > 1)
 		{
-			upper = (pack.packNum - 2) * 20 + 6;
-			lower = (pack.packNum - 1) * 20 + 5;
+			firstLevel = (pack.packNum - 2) * 20 + 6;
+			lastLevel = (pack.packNum - 1) * 20 + 5;
 		}
-		List<string> ids = FBHelper.GetIDsForScoreRange (upper, lower);
-		string cur = string.Empty;
+		List<string> ids = FBHelper.GetIDsForScoreRange (firstLevel, lastLevel);
+		string playerID = string.Empty;
  		foreach(string id in ids)
 		{
 			if(id == FBHelper.id)
 			{
-				cur = id;
+				playerID = id;
 				break;
 			}
 		}
-		if(cur != string.Empty)
-			ids.Remove(cur);
+		if(playerID != string.Empty)
+			ids.Remove(playerID);
 
 
 		Texture2D texture1 = null;
@@ -74,7 +74,7 @@ public class LevelPackButton : MonoBehaviour, Subscriber{
 			}
 			else
 			{
-				texture1 = (Texture2D)profilePic.sprite.texture;
+				texture1 = profilePic.sprite.texture;
 			}
 
 		}
@@ -142,7 +142,6 @@ public class LevelPackButton : MonoBehaviour, Subscriber{
 		{
 			progressMask.SetActive(false);
 		}
-		Button b = GetComponent<Button>();
 		nameText.transform.localScale = new Vector2(1, 1);
 		if(pack.unlocked)
 		{

@@ -122,8 +122,8 @@ public class Words : MonoBehaviour {
 
 			List<string> wordsList = new List<string>(ws.Split(","[0]));
 			foreach (string word in wordsList) {
-				string[] dim = word.Split(" "[0]);
-				result.Add(dim);
+				string[] fields = word.Split(" "[0]);
+				result.Add(fields);
 			}
 
 			return result;
