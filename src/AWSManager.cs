@@ -405,11 +405,11 @@ public class AWSManager : MonoBehaviour
         JsonWriter jw = new JsonWriter(sb);
         jw.WriteObjectStart ();
         List<string> keys = new List<string>(FBHelper.nameDict.Keys);
-        int num = 0;
+        int friendIndex = 0;
         foreach (string key in keys) {
-            jw.WritePropertyName ("FbId" + num);
+            jw.WritePropertyName ("FbId" + friendIndex);
             jw.Write (key);
-            num++;
+            friendIndex++;
         }
         jw.WriteObjectEnd ();
 
@@ -453,10 +453,10 @@ public class AWSManager : MonoBehaviour
                         print("num friends " + players.Count);
                         MultiplayerController.GetInstance().friends = players;
                     }catch{
-                        String welcomeString = "Error";
+                        String eventName = "Error";
                         var dictionary = new Dictionary<string, System.Object>();
                         dictionary.Add("Message", "GetFriendsError");
-                        Analytics.CustomEvent(welcomeString, dictionary);
+                        Analytics.CustomEvent(eventName, dictionary);
                         callback("GetFriendsError", null);
                         return;
                     }
@@ -503,10 +503,10 @@ public class AWSManager : MonoBehaviour
                     try{
                         matches = MultiplayerMatch.CreateMatches(payloadString);
                     }catch{
-                        String welcomeString = "Error";
+                        String eventName = "Error";
                         var dictionary = new Dictionary<string, System.Object>();
                         dictionary.Add("Message", "GetMatchesError");
-                        Analytics.CustomEvent(welcomeString, dictionary);
+                        Analytics.CustomEvent(eventName, dictionary);
                         if (callback != null)
                             callback("GetMatchesError", null);
                         return;
@@ -854,9 +854,7 @@ public class AWSManager : MonoBehaviour
 
                         if(0 < rootNode["data"].Count)
                         {
-                            int trophies;
-                                trophies = Mathf.Max(rootNode["data"][0]["trophies"].AsInt, PlayerPrefs.GetInt("trophies", 0));
-                            MultiplayerController.GetInstance().Me.Trophies = trophies;
+                            MultiplayerController.GetInstance().Me.Trophies = Mathf.Max(rootNode["data"][0]["trophies"].AsInt, PlayerPrefs.GetInt("trophies", 0));
                             callback(null, null);
                         }else{
                             callback(null, null);

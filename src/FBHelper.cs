@@ -158,12 +158,12 @@ public class FBHelper {
 	/// <summary>
 	/// Exact-match form of GetIDsForScoreRange, with the same early stop on an unparsable score.
 	/// </summary>
-	public static List<string> GetIDsForScore(int s){
+	public static List<string> GetIDsForScore(int score){
 		List<string> result = new List<string> ();
 		
 		try{
 			foreach(Dictionary<string,string> d in scoreList){
-				if(int.Parse(d["score"])==s)
+				if(int.Parse(d["score"])==score)
 					result.Add(d["id"]);
 			}
 		}catch{}
@@ -180,15 +180,15 @@ public class FBHelper {
 		}
     }
 
-    public static void SetScore(int x)
+    public static void SetScore(int newScore)
     {
 		if (FB.IsLoggedIn) {
 			int userScore = GetUserScore();
-			// Posts only when x beats the player's known score, or when there is no loaded entry (-1).
-			if(x<= userScore)
+			// Posts only when newScore beats the player's known score, or when there is no loaded entry (-1).
+			if(newScore<= userScore)
 				return;
 			Dictionary<string, string> formData = new Dictionary<string, string>();
-			formData ["score"] = x.ToString ();
+			formData ["score"] = newScore.ToString ();
 			FB.API ("/me/scores", HttpMethod.POST, (IGraphResult result) => {
 				Debug.Log (result.RawResult);
 			},
@@ -341,13 +341,13 @@ public class FBHelper {
 					Dictionary<string, object> dataset = (Dictionary<string, object>)obj;
 					Dictionary<string, object> user = (Dictionary<string, object>)dataset["user"];
 					
-					Dictionary<string,string> score_s = new Dictionary<string, string>();
+					Dictionary<string,string> scoreEntry = new Dictionary<string, string>();
 					Debug.Log(user["name"]+": "+dataset["score"]);
-					score_s.Add("name",user["name"].ToString());
-					score_s.Add("id",user["id"].ToString());
-					score_s.Add("score",dataset["score"].ToString());
+					scoreEntry.Add("name",user["name"].ToString());
+					scoreEntry.Add("id",user["id"].ToString());
+					scoreEntry.Add("score",dataset["score"].ToString());
 
-					scoreList.Add(score_s);
+					scoreList.Add(scoreEntry);
 					
 
 					// Each entry starts its own picture request, so Notify fires once below and

@@ -103,9 +103,9 @@ public class LoginController : MonoBehaviour, Subscriber
 		rankText.text = LevelController.GetPackName (LevelController.GetHighesetLevel ());
 		FBHelper.Attach (this);
 		if (FB.IsLoggedIn) {
-			var fbLoginImg = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
-			print (fbLoginImg.text);
-			fbLoginImg.text = "Invite Friends";
+			var fbLoginText = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
+			print (fbLoginText.text);
+			fbLoginText.text = "Invite Friends";
 		}
 	}
 
@@ -251,12 +251,12 @@ public class LoginController : MonoBehaviour, Subscriber
 	public void UpdateSubscriber ()
 	{
 		if (FB.IsLoggedIn ) {
-			var fbLoginImg = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
-			fbLoginImg.text = "Invite Friends";
+			var fbLoginText = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
+			fbLoginText.text = "Invite Friends";
 			facebookMessageText.gameObject.SetActive (false);
 		} else {
-			var fbLoginImg = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
-			fbLoginImg.text = "Connect to facebook";
+			var fbLoginText = fbLoginButton.transform.Find ("Text").GetComponent<Text> ();
+			fbLoginText.text = "Connect to facebook";
 			facebookMessageText.gameObject.SetActive (true);
 
 		}
@@ -282,31 +282,29 @@ public class LoginController : MonoBehaviour, Subscriber
 
 		if (FBHelper.scoreList.Count > 0) {
 			scorePanels.Clear ();
-			int num = 1;
 			foreach (Dictionary<string,string> entry in FBHelper.scoreList) {
-				GameObject tempPanel = Instantiate (scorePanel);
-				tempPanel.transform.SetParent (scrollPanelContent);
-				tempPanel.transform.Find ("NameText").GetComponent<Text> ().text = entry ["name"].ToString ();
+				GameObject entryPanel = Instantiate (scorePanel);
+				entryPanel.transform.SetParent (scrollPanelContent);
+				entryPanel.transform.Find ("NameText").GetComponent<Text> ().text = entry ["name"];
 
-				tempPanel.transform.Find ("RankText").GetComponent<Text> ().text = LevelController.GetPackName (int.Parse (entry ["score"]));
+				entryPanel.transform.Find ("RankText").GetComponent<Text> ().text = LevelController.GetPackName (int.Parse (entry ["score"]));
 
 				if (entry.ContainsKey ("id") && FBHelper.id != null && FBHelper.id == entry ["id"]) {
-					tempPanel.transform.Find ("ScoreText").GetComponent<Text> ().text = LevelController.GetHighesetLevel ().ToString ();
+					entryPanel.transform.Find ("ScoreText").GetComponent<Text> ().text = LevelController.GetHighesetLevel ().ToString ();
 				} else {
-					tempPanel.transform.Find ("ScoreText").GetComponent<Text> ().text = entry ["score"];
+					entryPanel.transform.Find ("ScoreText").GetComponent<Text> ().text = entry ["score"];
 				}
 
-				tempPanel.GetComponent<FBFriendPanel> ().FBID = entry ["id"];
+				entryPanel.GetComponent<FBFriendPanel> ().FBID = entry ["id"];
 
-				tempPanel.transform.Find ("HintButton").gameObject.SetActive (false);
+				entryPanel.transform.Find ("HintButton").gameObject.SetActive (false);
 
-				if (FBHelper.picDict.ContainsKey (entry ["id"].ToString ())) {
-					tempPanel.transform.Find ("ImgMask").transform.Find ("ProfileImage").GetComponent<Image> ().sprite = Sprite.Create (FBHelper.picDict [entry ["id"].ToString ()], new Rect (0, 0, 128, 128), new Vector2 (0, 0));
+				if (FBHelper.picDict.ContainsKey (entry ["id"])) {
+					entryPanel.transform.Find ("ImgMask").transform.Find ("ProfileImage").GetComponent<Image> ().sprite = Sprite.Create (FBHelper.picDict [entry ["id"]], new Rect (0, 0, 128, 128), new Vector2 (0, 0));
 				}
 
-				tempPanel.transform.localScale = new Vector2 (1, 1);
-				scorePanels.Add (tempPanel);
-				num++;
+				entryPanel.transform.localScale = new Vector2 (1, 1);
+				scorePanels.Add (entryPanel);
 			}
 			facebookText.enabled = false;
 

@@ -94,7 +94,7 @@ public class MultiplayerMatch {
 			List<string> st = new List<string>(ws[i].Split(" "[0]));
 
 			if(st[0] == "3") {
-				round.theme = st[1].ToString().Replace("_", " ");
+				round.theme = st[1].Replace("_", " ");
 				round.word1 = st[2];
 				round.word2 = st[3];
 				round.word3 = st[4];
@@ -106,8 +106,8 @@ public class MultiplayerMatch {
 				round.word2Intersection = int.Parse(st[7]);
 				round.word3Intersection = int.Parse(st[8]);
 
-				string s = st[9];
-				if(s == "H")
+				string horz = st[9];
+				if(horz == "H")
 				{
 					round.word1IsHorizontal = true;
 				}
@@ -121,7 +121,7 @@ public class MultiplayerMatch {
 				round.roundNum = 1 + i;
 			}
 			else if(st[0] == "4") {
-				round.theme = st[1].ToString().Replace("_", " ");
+				round.theme = st[1].Replace("_", " ");
 				round.word1 = st[2];
 				round.word2 = st[3];
 				round.word3 = st[4];
@@ -141,7 +141,7 @@ public class MultiplayerMatch {
 			}
 			else
 			{
-				string theme = st[0].ToString().Replace("_", " ");
+				string theme = st[0].Replace("_", " ");
 				string word1 = st[1];
 				string word2 = st[2];
 				round.intersection = st[3];

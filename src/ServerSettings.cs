@@ -380,17 +380,17 @@ public class ServerSettings : MonoBehaviour {
 
         List<string> diffPerTier = new List<string>(MultiplayerDifficultyTiers.Split(","[0]));
         if (diffPerTier.Count >= 2){
-            int t1;
-            int t2;
-            bool ok1 = int.TryParse(diffPerTier[0], out t1);
-            bool ok2 = int.TryParse(diffPerTier[1], out t2);
+            int easyToMedium;
+            int mediumToHard;
+            bool ok1 = int.TryParse(diffPerTier[0], out easyToMedium);
+            bool ok2 = int.TryParse(diffPerTier[1], out mediumToHard);
             if (ok1 && ok2){
-                if (mLvlNum <= t1){
+                if (mLvlNum <= easyToMedium){
                     //level is too low so add hints
                     print("added 1");
                     hints +=1;
 
-                }else if(mLvlNum > t2 +rbPlayerDiffOffset){
+                }else if(mLvlNum > mediumToHard +rbPlayerDiffOffset){
                     //level is high therefore subtract a hint
                     print("subtract 1");
                     hints-=1;
