@@ -84,7 +84,6 @@ public class GameBoard : MonoBehaviour {
 		float vertX = startXh + horzInt * tileSize;
 		float horzY = startYv - vertInt * tileSize;
 		
-		float delay =0.001f;
 
 		//Loop through verticle Letters
 		for (int i=word1.Length-1;i>=0;i--) {
@@ -101,7 +100,6 @@ public class GameBoard : MonoBehaviour {
 			t.transform.position = new Vector3(vertX - 2.7f,y - 2.7f,0);
 			vertTiles.Insert(0, tile);
 			
-			delay+=0.1f;
 		}
 
 		

@@ -72,7 +72,7 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 			int spread1 = up1+down1+1;
 			
 			// Centres word1 horizontally; with 5 letters, -2.7 + (5.4 - 3.85)/2 + 0.33 = -1.595.
-			word1X = -2.7f+(5.4f-word1L*tileSize)/2 + 0.33f;
+			word1X = -boardSize+(5.4f-word1L*tileSize)/2 + 0.33f;
 			
 			// Puts word1's row up1 tiles below the top of the vertically centred spread; with up1
 			// 2 and spread1 5, 2.7 - 1.54 - 0.775 + 0.1 = 0.485.
@@ -90,7 +90,7 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 
             // Mirror of the horizontal case: word1 becomes a column, and the crossing words extend
             // up1 tiles to its left and down1 to its right.
-            word1X = -2.7f + up1 * tileSize + (5.4f - spread1 * tileSize) / 2 + 0.38f;
+            word1X = -boardSize + up1 * tileSize + (5.4f - spread1 * tileSize) / 2 + 0.38f;
 
             word1Y = boardSize - (5.4f - word1L * tileSize) / 2 + 0.38f;
 			
@@ -99,7 +99,6 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 		
 		
 		
-		float delay =0.001f;
 		
 		//Loop through 1st word Letters
 		for (int i=word1.Length-1;i>=0;i--) {
@@ -132,7 +131,6 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 			t.transform.position = new Vector3(x,y,0);
 			word1Tiles.Insert(0, tile);
 			
-			delay+=0.1f;
 		}
 		
 		
@@ -173,7 +171,6 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 				
 				word2Tiles.Insert(0,tile);
 				
-				delay+=0.1f;
 				
 			}else{
 
@@ -216,7 +213,6 @@ public class GameBoard3 : MonoBehaviour, IGameBoard {
 				
 				word3Tiles.Insert(0,tile);
 				
-				delay+=0.1f;
 				
 			}else{
 

@@ -45,15 +45,14 @@ public class GameBoard4 : MonoBehaviour, IGameBoard {
 		int word3Intersection = level.word3Intersection;
 		int varIntersection = level.varIntersection;
 		int word4Intersection = level.word4Intersection;
-		int intWord = level.intWord;
 
 
-		int len0 = word1.Length;
+		int word1Len = word1.Length;
 		int lenLeft = Mathf.Max(word2Intersection-1, word3Intersection-1, word4Intersection-1);
 		int lenRight = Mathf.Max(word2.Length - word2Intersection, word3.Length - word3Intersection, word4.Length - word4Intersection);
 		int numRows = lenLeft + lenRight + 1;
 
-		float left = -boardSize + (5.4f - len0 * tileSize) / 2 + 0.33f;
+		float left = -boardSize + (5.4f - word1Len * tileSize) / 2 + 0.33f;
 		float top = boardSize - lenLeft * tileSize - (5.4f - numRows * tileSize) / 2 + 0.1f;
 
 		for (int i = word1.Length - 1; i >= 0; i--) {

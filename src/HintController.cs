@@ -30,8 +30,8 @@ public class HintController : MonoBehaviour
             // periods, so partial progress carries over: 75 minutes elapsed gives 75/30 = 2 hints
             // (capped at four) and a 60-minute shift, leaving 15 minutes toward the next.
             currHints = Mathf.Min(currHints + (int)(DateTime.Now.Subtract(lastHintTime).TotalMinutes/waitTime), maxHints);
-            int tempOffset = ((int)DateTime.Now.Subtract(lastHintTime).TotalMinutes / waitTime) * waitTime * 1;
-            TimeSpan offset = new TimeSpan(0, tempOffset, 0);
+            int offsetMinutes = ((int)DateTime.Now.Subtract(lastHintTime).TotalMinutes / waitTime) * waitTime;
+            TimeSpan offset = new TimeSpan(0, offsetMinutes, 0);
             lastHintTime = lastHintTime.Add(offset);
             SaveData();
         } else
@@ -160,8 +160,8 @@ public class HintController : MonoBehaviour
         {
             print("added hint");
             currHints = Mathf.Min(currHints + (int)(DateTime.Now.Subtract(lastHintTime).TotalMinutes / waitTime), maxHints);
-            int tempOffset = ((int) DateTime.Now.Subtract(lastHintTime).TotalMinutes / waitTime) * waitTime * 1;
-            TimeSpan offset = new TimeSpan(0, tempOffset, 0);
+            int offsetMinutes = ((int) DateTime.Now.Subtract(lastHintTime).TotalMinutes / waitTime) * waitTime;
+            TimeSpan offset = new TimeSpan(0, offsetMinutes, 0);
             lastHintTime = lastHintTime.Add(offset);
             SaveData();
         }

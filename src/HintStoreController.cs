@@ -64,12 +64,12 @@ public class HintStoreController : MonoBehaviour {
 	IEnumerator BlurOut(Image blurImg)
 	{
 		Material blurMat = Instantiate<Material>(blurImg.material);
-		float shade = blurMat.GetFloat("_Size");
+		float blurAmount = blurMat.GetFloat("_Size");
 		while(blurMat.GetFloat("_Size") > 0)
 		{
-			blurMat.SetFloat("_Size", shade);
-			blurMat.SetColor("_Color", new Color(1 - shade / 2, 1 - shade / 2, 1 - shade / 2));
-			shade -= 0.1f;
+			blurMat.SetFloat("_Size", blurAmount);
+			blurMat.SetColor("_Color", new Color(1 - blurAmount / 2, 1 - blurAmount / 2, 1 - blurAmount / 2));
+			blurAmount -= 0.1f;
 			blurImg.material = blurMat;
 			yield return null;			
 		}
@@ -79,12 +79,12 @@ public class HintStoreController : MonoBehaviour {
 	{
 		Material blurMat = Instantiate<Material>(blurImg.material);
 		blurMat.SetFloat("_Size", 0.1f);
-		float shade = 0.1f;
+		float blurAmount = 0.1f;
 		while(blurMat.GetFloat("_Size") < 1f)
 		{
-			blurMat.SetFloat("_Size", shade);
-			blurMat.SetColor("_Color", new Color(1 - shade / 2, 1 - shade / 2, 1 - shade / 2));
-			shade += 0.1f;
+			blurMat.SetFloat("_Size", blurAmount);
+			blurMat.SetColor("_Color", new Color(1 - blurAmount / 2, 1 - blurAmount / 2, 1 - blurAmount / 2));
+			blurAmount += 0.1f;
 			blurImg.material = blurMat;
 			yield return null;			
 		}
@@ -201,7 +201,6 @@ public class HintStoreController : MonoBehaviour {
 			tut.BoughtHint();
 		if(!HintController.IsFull())
 		{
-			int neededGems = (HintController.GetMaxHints() - HintController.GetHintAmount()) * hintCost;
 			if(!HintController.RefillHints())
 			{
 				gemStore.Show();

@@ -207,12 +207,12 @@ public class LetterTile : MonoBehaviour
     public void ResetTile(Tile t)
     {
         // Sends back every tile in GameManager.letterTiles whose holder is t, not just this one.
-        foreach(GameObject obj in GameManager.letterTiles)
+        foreach(GameObject tileObj in GameManager.letterTiles)
         {
-            LetterTile a = obj.GetComponent<LetterTile>();
-            if(a.holderTile == t)
+            LetterTile letterTile = tileObj.GetComponent<LetterTile>();
+            if(letterTile.holderTile == t)
             {
-                a.Reset();
+                letterTile.Reset();
             }
         }
     }
@@ -426,16 +426,16 @@ public class LetterTile : MonoBehaviour
 
         if(isMoveAnimation)
         {
-            float val = OutAnimation();
+            float heightFraction = OutAnimation();
 
-            transform.position = new Vector2(transform.position.x, endPosY + (startPosY - endPosY) * val);
+            transform.position = new Vector2(transform.position.x, endPosY + (startPosY - endPosY) * heightFraction);
 
             // The holder is moved with the tile and spun at the same 500 degrees per second, so
             // both leave the screen together.
             holderTile.transform.position = transform.position;
             transform.Rotate(new Vector3(0, 0, Time.deltaTime * 500));
             holderTile.transform.Rotate(new Vector3(0, 0, Time.deltaTime * 500));
-            if (val <= 0)
+            if (heightFraction <= 0)
             {
                 isMoveAnimation = false;
             }
@@ -450,8 +450,8 @@ public class LetterTile : MonoBehaviour
     /// </summary>
     float OutAnimation()
     {
-        float max = Mathf.Cos(-.4f);
-        return Mathf.Max(Mathf.Cos((Time.time - flyOutStartTime) * 1.5f - .4f) / max, 0);
+        float startValue = Mathf.Cos(-.4f);
+        return Mathf.Max(Mathf.Cos((Time.time - flyOutStartTime) * 1.5f - .4f) / startValue, 0);
     }
 
     /// <summary>
@@ -464,7 +464,6 @@ public class LetterTile : MonoBehaviour
     {
         float x = obj.transform.localScale.x;
         float deltaTime = Time.deltaTime;
-        x = obj.transform.localScale.x;
 
         float a = 1 + 2 * deltaTime * zeta * omega;
         float b = omega * omega;

@@ -56,8 +56,8 @@ public class StoreController : MonoBehaviour {
         smallGemsText.text = ServerSettings.GetInstance().GemSmall.ToString();
         mediumGemsText.text = ServerSettings.GetInstance().GemMedium.ToString();
         largeGemsText.text = ServerSettings.GetInstance().GemLarge.ToString();
-        largeLabel.text = ServerSettings.GetInstance().GemLargeLabel.ToString();
-        mediumLabel.text = ServerSettings.GetInstance().GemMediumLabel.ToString();
+        largeLabel.text = ServerSettings.GetInstance().GemLargeLabel;
+        mediumLabel.text = ServerSettings.GetInstance().GemMediumLabel;
     }
 
     void _hide()
@@ -278,8 +278,8 @@ public class StoreController : MonoBehaviour {
             smallGemsText.text = ServerSettings.GetInstance().GemSmall.ToString();
             mediumGemsText.text = ServerSettings.GetInstance().GemMedium.ToString();
             largeGemsText.text = ServerSettings.GetInstance().GemLarge.ToString();
-            largeLabel.text = ServerSettings.GetInstance().GemLargeLabel.ToString();
-            mediumLabel.text = ServerSettings.GetInstance().GemMediumLabel.ToString();
+            largeLabel.text = ServerSettings.GetInstance().GemLargeLabel;
+            mediumLabel.text = ServerSettings.GetInstance().GemMediumLabel;
             if (loadingObj != null)
             {
                 loadingObj.SetActive(false);

@@ -102,8 +102,8 @@ public class Tile : MonoBehaviour
     {
         if (isMoving && moveTimer <= 0)
         {
-            float time = easeIn(Time.time - moveStartTime, 0.65f);
-            if (time >= 1)
+            float progress = easeIn(Time.time - moveStartTime, 0.65f);
+            if (progress >= 1)
             {
                 isMoving = false;
                 GameBoard.SetReady();
@@ -115,9 +115,9 @@ public class Tile : MonoBehaviour
             }
             else
             {
-                float newY = startY - (startY - movePosition.y) * time;
+                float newY = startY - (startY - movePosition.y) * progress;
                 transform.position = new Vector2(transform.position.x, newY);
-                transform.localRotation = Quaternion.Euler(0, 0, rotateDegree + (-rotateDegree * time));
+                transform.localRotation = Quaternion.Euler(0, 0, rotateDegree + (-rotateDegree * progress));
             }
 
         }

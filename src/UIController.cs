@@ -522,7 +522,6 @@ public class UIController : MonoBehaviour
     {
         float a = obj.transform.localScale.x;
         float dt = Time.deltaTime;
-        a = obj.transform.localScale.x; // get the position
 
         float c = 1 + 2*dt*zeta*omega;
         float d = omega*omega;

@@ -38,7 +38,7 @@ public class slot : MonoBehaviour {
     public LoonyTunesPlayCam loonyCam;
 
     float pretimer;
-    float nameV;
+    float lootV;
     bool revealAmount;
     // Use this for initialization
     void Start () {
@@ -59,7 +59,7 @@ public class slot : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-        nameV = DoRegSpringScale(loot.gameObject, 1.0f, 0.1f, 24.0f, nameV);
+        lootV = DoRegSpringScale(loot.gameObject, 1.0f, 0.1f, 24.0f, lootV);
 
         if (isTicking)
         {
@@ -137,21 +137,21 @@ public class slot : MonoBehaviour {
     /// Index 0 is the big gem, 1 the small gem, and 2 or more is nothing, tilted 45 degrees;
     /// negative values change nothing.
     /// </summary>
-    void setSprite(int num)
+    void setSprite(int spriteIndex)
     {
-        if(num == 0)
+        if(spriteIndex == 0)
         {//BIG
             loot.sprite = bigGem;
             loot.transform.rotation = Quaternion.Euler(0,0,0);
             text.text = "+" + bigRewardAmt.ToString();
         }
-        else if(num == 1)
+        else if(spriteIndex == 1)
         {//Small
             loot.sprite = littleGem;
             loot.transform.rotation = Quaternion.Euler(0, 0, 0);
             text.text = "+" + smallRewardAmt.ToString();
         }
-        else if( num >= 2)
+        else if( spriteIndex >= 2)
         {//NONE
             loot.sprite = nothing;
             loot.transform.rotation = Quaternion.Euler(0, 0, 45);
@@ -174,7 +174,6 @@ public class slot : MonoBehaviour {
     {
         float x = obj.transform.localScale.x;
         float h = Time.deltaTime;
-        x = obj.transform.localScale.x;
         float f = 1.0f + 2.0f * h * zeta * omega;
         float oo = omega * omega;
         float hoo = h * oo;
@@ -191,7 +190,7 @@ public class slot : MonoBehaviour {
     {
         // A velocity kick of 20 makes the scale overshoot 1 and settle back, and revealAmount
         // makes Update show the label.
-        nameV = 20.0f;
+        lootV = 20.0f;
         revealAmount = true;
     }
 }
